@@ -1,0 +1,9 @@
+namespace Battle_Royale
+{
+	using UnityEngine;
+
+	public class APCController : BaseVehicleController
+	{
+		
+	}
+}

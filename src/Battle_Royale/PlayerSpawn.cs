@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+    /// <summary>
+    /// Marker component with no behaviour.
+    /// </summary>
+    public class PlayerSpawn : MonoBehaviour
+    {
+    }
+}
