@@ -89,7 +89,7 @@ class BinarySaverLoader : ISaverLoader
                 return IsAllowed(candidate.GetElementType());
             if (allowedAssembly != null && candidate.Assembly == allowedAssembly)
                 return true;
-            if (candidate.IsPrimitive || candidate.IsEnum || candidate == typeof(string) || candidate == typeof(decimal) || candidate == typeof(DateTime))
+            if (candidate.IsPrimitive || candidate.IsEnum || candidate == typeof(string) || candidate == typeof(decimal) || candidate == typeof(DateTime) || candidate == typeof(Guid))
                 return true;
             // Generic collections from the core library are allowed only if every type argument
             // is.

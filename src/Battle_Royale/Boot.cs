@@ -1,6 +1,5 @@
 using PlayFab;
 using PlayFab.ClientModels;
-using Stores;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -672,7 +671,7 @@ namespace Battle_Royale
 			_mapsConfig = Resources.Load<MapsConfig>("configs/MapsConfig");
 			_mapsConfig.Initialize();
 			// A stored language choice wins; otherwise the device language is used.
-			if (mainData.Profile.lang != Battle_Royale.Localization.PseudoLanguage.Default)
+			if (mainData.Profile.lang != Battle_Royale.Localization.PseudoLanguage.Unknown)
 				localization.InitLang(mainData.Profile.lang);
 			else
 				localization.InitLang(Application.systemLanguage);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Battle_Royale_Data;
 using System.Linq;
 
 namespace Battle_Royale

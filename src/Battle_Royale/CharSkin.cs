@@ -242,7 +242,7 @@ namespace Battle_Royale
         /// <summary>
         /// Not guarded by _dead, so SetDeath can use it to switch firing off.
         /// </summary>
-        public void SetFire(bool val, bool auto)
+        public void SetFire(bool val, bool auto = false)
         {
             animatorView.SetBool(AnimHash.Shoot_b, val);
             animatorView.SetBool(AnimHash.FullAuto_b, auto);

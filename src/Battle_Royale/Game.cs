@@ -6,9 +6,7 @@ using PlayFab;
 using UnityEngine.Advertisements;
 using Photon;
 using Battle_Royale;
-using Photon.Pun;
 using ExitGames.Client.Photon;
-using Photon.Realtime;
 
 namespace Battle_Royale
 {

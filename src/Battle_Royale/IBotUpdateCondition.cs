@@ -1,5 +1,10 @@
 namespace Battle_Royale
 {
+    public interface IBotUpdateCondition
+    {
+        bool IsUpdate();
+    }
+
     public class NullBotUpdateCondition : IBotUpdateCondition
     {
         public bool IsUpdate() => false;
@@ -23,7 +28,7 @@ namespace Battle_Royale
             if (!_player.HasCharacter)
                 return false;
 
-            if (_player.BotState == BotStateType.None)
+            if (_player.BotState == BotState.Disabled)
                 return false;
 
             if (!PhotonNetwork.isMasterClient)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PlayFab;
-using PlayFab.Internal;
 using PlayFab.ClientModels;
 using UnityEngine;
 

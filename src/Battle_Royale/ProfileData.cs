@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Localization;
+using static Battle_Royale.Localization;
 using UnityEngine;
 
 

@@ -83,7 +83,7 @@ namespace Battle_Royale
                 return;
             }
 
-            if (target.Type != ColliderType.Hits) 
+            if (target.Type != TargetType.Character) 
             {
                 return;
             }

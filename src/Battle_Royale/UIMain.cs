@@ -377,7 +377,7 @@ namespace Battle_Royale
         /// <summary>
         /// When val is true, prices are fetched from the purchaser each time the offer is shown.
         /// </summary>
-        public void ShowSpecialOffer(bool val)
+        public void ShowSpecialOffer(bool val = true)
         {
             Debug.Log("[*&^%$#@!`] |||||----ShowSpecialOffer val=" + val);
 

@@ -75,7 +75,7 @@ namespace Battle_Royale
             Activate();
         }
 
-        public void ShowMessage (string caption, string msg, System.Action closeCallback)
+        public void ShowMessage (string caption, string msg, System.Action closeCallback = null)
         {
             Debug.Log ("[*&^%$#@!] ShowMessage -> caption=" + caption
                                 + ", msg=" + msg + "\n");

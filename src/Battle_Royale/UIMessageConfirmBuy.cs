@@ -41,7 +41,7 @@ namespace Battle_Royale
         /// <summary>
         /// A new question replaces any pending callbacks without invoking them.
         /// </summary>
-        public void ShowQuestion(string caption, int price, Action yesCallback, Action noCallback)
+        public void ShowQuestion(string caption, int price, Action yesCallback, Action noCallback = null)
         {
             title.text = caption;
             priceText.text = price.ToString();

@@ -27,9 +27,9 @@ namespace Battle_Royale
         {
             // A non-empty parameter is sent under the single key "param".
             if (string.IsNullOrEmpty(eventParam))
-                Analytics.CustomEvent(eventName);
+                UnityEngine.Analytics.Analytics.CustomEvent(eventName);
             else
-                Analytics.CustomEvent(eventName,
+                UnityEngine.Analytics.Analytics.CustomEvent(eventName,
                     new Dictionary<string, object>
                         {
                             { "param", eventParam }
@@ -45,7 +45,7 @@ namespace Battle_Royale
         /// </summary>
         public void Flush()
         {
-            Analytics.FlushEvents();
+            UnityEngine.Analytics.Analytics.FlushEvents();
         }
 
        

@@ -51,7 +51,7 @@ namespace Battle_Royale
 			cam.fieldOfView = value;
 		}
 
-		public void ResetFovSmoothly(float speed)
+		public void ResetFovSmoothly(float speed = 10)
 		{
 			fovToSmooth = defaultFov;
 			smoothingSpeed = speed;

@@ -1,0 +1,12 @@
+namespace Battle_Royale
+{
+    /// <summary>
+    /// Value of the animator parameter MeleeType_int.
+    /// </summary>
+    public enum AnimMelee
+    {
+        None,
+        OneHanded,
+        TwoHanded
+    }
+}

@@ -1,0 +1,13 @@
+namespace Battle_Royale
+{
+    /// <summary>
+    /// Value of the animator parameter WeaponType_int.
+    /// </summary>
+    public enum AnimWeapon
+    {
+        NoWeapon,
+        Pistol,
+        Rifle,
+        Melee
+    }
+}

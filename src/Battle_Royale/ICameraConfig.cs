@@ -1,0 +1,26 @@
+namespace Battle_Royale
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Orbit camera settings; CameraOrbit and Boot.CameraSetTarget read them.
+	/// </summary>
+	public interface ICameraConfig
+	{
+		float PivotHeight { get; }
+		float SlotOffset { get; }
+		float StartHorizontal { get; }
+		float StartVertical { get; }
+		Vector2 RangeVertical { get; }
+		Vector2 RangeHorizontal { get; }
+		float SmoothTurning { get; }
+		float ClipMoveTime { get; }
+		float ReturnTime { get; }
+		float SphereCast { get; }
+		float ClosestDistance { get; }
+		bool AttachToFollow { get; }
+		LayerMask IgnoreLayers { get; }
+		Vector3 CameraOffset { get; }
+		Vector3 SlotPosition { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Battle_Royale
+{
+    public interface IVibrator
+    {
+        void Vibrate(long milliseconds);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Battle_Royale
+{
+    public enum TargetType
+    {
+        Character,
+        Car,
+        Enemy
+    }
+}

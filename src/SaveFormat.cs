@@ -1,0 +1,6 @@
+public enum SaveFormat
+{
+    Binary,
+    XML,
+    JSON
+}

@@ -1,0 +1,76 @@
+// Stand-in for Unity's UnityEngine.AI.NavMesh and NavMeshAgent (plain: an enabled agent is on the mesh and walks
+// straight to its destination; see DESIGN.md "NavMesh").
+using System;
+
+namespace UnityEngine.AI
+{
+    public static class NavMesh
+    {
+        public static int pathfindingIterationsPerFrame { get; set; } = 100;
+
+        internal static void ResetStandIn() => pathfindingIterationsPerFrame = 100;
+    }
+
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f, angularSpeed = 120f, stoppingDistance;
+        public bool isStopped, updateRotation = true;
+        Vector3 destination;
+
+        public bool hasPath { get; private set; }
+
+        public bool pathPending => false;
+
+        public bool isOnNavMesh => isActiveAndEnabled;
+
+        public Vector3 velocity { get; private set; }
+
+        public float remainingDistance => hasPath ? Vector3.Distance(transform.position, destination) : 0f;
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isOnNavMesh)
+            {
+                return false;
+            }
+            destination = target;
+            hasPath = true;
+            return true;
+        }
+
+        public void ResetPath()
+        {
+            hasPath = false;
+            velocity = Vector3.zero;
+        }
+
+        public bool Warp(Vector3 position)
+        {
+            transform.position = position;
+            ResetPath();
+            return true;
+        }
+
+        void OnDisable() => ResetPath();
+
+        void Update()
+        {
+            var to = destination - transform.position;
+            float dist = to.magnitude;
+            if (!hasPath || isStopped || dist <= stoppingDistance || dist < 1e-4f)
+            {
+                velocity = Vector3.zero;
+                hasPath &= dist >= 1e-4f;
+                return;
+            }
+            float move = MathF.Min(speed * Time.deltaTime, dist - stoppingDistance);
+            velocity = to / dist * speed;
+            transform.position += to / dist * move;
+            var flat = new Vector3(to.x, 0f, to.z);
+            if (updateRotation && flat.sqrMagnitude > 1e-8f)
+            {
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
+            }
+        }
+    }
+}
