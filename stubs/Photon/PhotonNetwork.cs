@@ -104,7 +104,7 @@ public static class PhotonNetwork
 
     public static void JoinLobby()
     {
-        if (AtMaster("JoinLobby"))
+        if (!insideLobby && AtMaster("JoinLobby"))
         {
             Later(EnterLobby);
         }
@@ -264,12 +264,13 @@ public static class PhotonNetwork
         }
     }
 
-    /// <summary>Frees the object's view ids and hands it back to the PrefabPool.</summary>
+    /// <summary>Frees the view ids of an object this client instantiated and hands it back to the PrefabPool.</summary>
     public static void Destroy(GameObject targetGo)
     {
-        instantiated.RemoveAll(g => ReferenceEquals(g, targetGo) || g == null);
-        if (targetGo == null)
+        instantiated.RemoveAll(g => g == null);
+        if (instantiated.RemoveAll(g => ReferenceEquals(g, targetGo)) == 0)
         {
+            Debug.LogError("PhotonNetwork.Destroy: " + (targetGo == null ? "null" : targetGo.name) + " is not a network-instantiated object");
             return;
         }
         foreach (var view in targetGo.GetComponentsInChildren<PhotonView>(true))

@@ -233,17 +233,19 @@ namespace UnityEngine
             var type = target.GetType();
             foreach (var p in data.Properties())
             {
-                if (p.Name == "type")
+                // "type" names the class of a component or asset; their own field "type" is written "$type".
+                if (p.Name == "type" && target is Object)
                 {
                     continue;
                 }
+                var name = p.Name == "$type" ? "type" : p.Name;
                 if (p.Name == "enabled" && target is Behaviour b)
                 {
                     b.enabledValue = (bool)p.Value;
                     continue;
                 }
-                var f = FindField(type, p.Name);
-                var prop = f == null ? type.GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+                var f = FindField(type, name);
+                var prop = f == null ? type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
                 if (f == null && prop?.CanWrite != true)
                 {
                     Debug.LogWarning(type.Name + " has no field " + p.Name);
@@ -256,7 +258,7 @@ namespace UnityEngine
                     {
                         ctx.keepNull[target] = set = new HashSet<string>();
                     }
-                    set.Add(p.Name);
+                    set.Add(name);
                 }
                 try
                 {
