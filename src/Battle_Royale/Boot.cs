@@ -701,6 +701,8 @@ namespace Battle_Royale
 
 		public static void androidQuit()
 		{
+			// Mended: off Android the Java bridge does nothing, so Escape never quit; the player quits there.
+			if (Application.platform != RuntimePlatform.Android) { Application.Quit(); return; }
 			AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 

@@ -7,33 +7,28 @@ using UnityEngine.UI;
 namespace Battle_Royale
 {
     /// <summary>
-    /// Emote page: steps through the active emotes of the game data, showing the name and the
-    /// price or the owned state. Every step plays the emote on the lobby character through
-    /// OnEmodjiChanged; Select keeps an owned one as the profile's emote.
+    /// Emote page: one row per active emote of the game data, named after the emote and showing
+    /// its price or owned state. Tapping a row plays that emote on the lobby character through
+    /// OnEmodjiChanged; Buy gets it, and Select keeps an owned one as the profile's emote.
     /// </summary>
     public class UIEmodji : BaseUI
     {
         [SerializeField]
-        private ButtonAdvanced btnPrev;
-        [SerializeField]
-        private ButtonAdvanced btnNext;
+        private Transform rows;
         [SerializeField]
         private ButtonAdvanced btnBuy;
         [SerializeField]
         private ButtonAdvanced btnSelect;
         [SerializeField]
         private Text textName;
-        [SerializeField]
-        private Text textPrice;
-        [SerializeField]
-        private GameObject selectedMark;
 
         [Header("Localization")]
         [SerializeField]
         private Text btnBuyText;
 
         private Localization localization;
-        private List<EmodjiData> items = new List<EmodjiData>();
+        private List<EmodjiData> items;
+        private readonly List<Text> rowTexts = new List<Text>();
         private int index;
 
         public event Action<int> OnEmodjiChanged = delegate { };
@@ -45,8 +40,6 @@ namespace Battle_Royale
             localization = Boot.Localization;
             localization.OnLanguageChanged += InitLocalization;
 
-            btnPrev.OnClick += (b) => Step(-1);
-            btnNext.OnClick += (b) => Step(1);
             btnBuy.OnClick += (b) => Buy();
             btnSelect.OnClick += (b) =>
             {
@@ -58,6 +51,8 @@ namespace Battle_Royale
         public void InitLocalization()
         {
             btnBuyText.text = localization.Get("buy");
+            if (items != null)
+                UpdateView();
         }
 
         /// <summary>
@@ -66,8 +61,7 @@ namespace Battle_Royale
         public void OnUpdateInShow()
         {
             ShowProfileEmodji();
-            if (items.Count > 0)
-                OnEmodjiChanged(items[index].id);
+            OnEmodjiChanged(items[index].id);
         }
 
         /// <summary>
@@ -80,50 +74,59 @@ namespace Battle_Royale
 
         private void ShowProfileEmodji()
         {
-            items = Boot.Data.Game.emodjis.Where(e => e.active).ToList();
+            if (items == null)
+            {
+                items = Boot.Data.Game.emodjis.Where(e => e.active).ToList();
+                for (int i = 0; i < items.Count; i++)
+                    rowTexts.Add(AddRow(items[i].name, i));
+            }
             index = Mathf.Max(0, items.FindIndex(e => e.id == Boot.Data.Profile.emodji));
             UpdateView();
         }
 
-        private void Step(int delta)
+        private Text AddRow(string name, int i)
         {
-            if (items.Count == 0)
-                return;
+            var row = new GameObject(name);
+            row.transform.SetParent(rows, false);
+            row.AddComponent<ButtonAdvanced>().OnClick += (b) => Choose(i);
+            return row.AddComponent<Text>();
+        }
 
-            index = (index + delta + items.Count) % items.Count;
+        private void Choose(int i)
+        {
+            index = i;
             UpdateView();
             OnEmodjiChanged(items[index].id);
         }
 
         private void UpdateView()
         {
-            if (items.Count == 0)
-                return;
+            for (int i = 0; i < items.Count; i++)
+                rowTexts[i].text = items[i].name + " " + GetState(items[i]);
 
-            var emodji = items[index];
-            var owned = Boot.Data.Profile.HasEmodji(emodji.id);
-            var inUse = emodji.id == Boot.Data.Profile.emodji;
-
-            textName.text = emodji.name;
-            textPrice.text = owned ? string.Empty : GetPrice(emodji);
+            var owned = Boot.Data.Profile.HasEmodji(items[index].id);
+            textName.text = items[index].name;
             btnBuy.gameObject.SetActive(!owned);
-            btnSelect.gameObject.SetActive(owned && !inUse);
-            selectedMark.SetActive(inUse);
+            btnSelect.gameObject.SetActive(owned && items[index].id != Boot.Data.Profile.emodji);
         }
 
         /// <summary>
         /// A money price wins; an emote without one is a store product.
         /// </summary>
-        private string GetPrice(EmodjiData emodji)
+        private string GetState(EmodjiData emodji)
         {
+            if (emodji.id == Boot.Data.Profile.emodji)
+                return localization.Get("inUse");
+            if (Boot.Data.Profile.HasEmodji(emodji.id))
+                return localization.Get("owned");
             if (emodji.price > 0)
                 return ((int)emodji.price).ToString();
             return Boot.Purchaser.GetPrice(emodji.purchase_code);
         }
 
         /// <summary>
-        /// Money goes through the buy confirmation; a store product through the purchaser, which
-        /// grants it and calls PurchaseCallBack.
+        /// Money goes through the buy confirmation; a store product through the purchaser (the
+        /// view is redrawn after it, as it may grant at once).
         /// </summary>
         private void Buy()
         {
@@ -140,6 +143,7 @@ namespace Battle_Royale
             else
             {
                 Boot.Purchaser.BuyProductID(emodji.purchase_code);
+                UpdateView();
             }
         }
     }

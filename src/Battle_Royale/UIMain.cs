@@ -306,16 +306,17 @@ namespace Battle_Royale
         }
 
         /// <summary>
-        /// On the first run this only records acceptance and returns; the delayed offer and the
-        /// offer button handlers are hooked up only on a later call.
+        /// Until the licence is accepted this only shows the licence dialog and returns; its
+        /// Accept records acceptance and calls StartAction again, which hooks up the offers.
         /// </summary>
         public void StartAction()
         {
 
             if (PlayerPrefs.GetInt("LicenseAccept") != 1)
             {
-                licenseAccept.gameObject.SetActive(false);
-                PlayerPrefs.SetInt("LicenseAccept", 1);
+                // Mended: this hid the dialog and recorded acceptance itself, so the licence was
+                // never shown; UIMessageBoxLicense takes the acceptance.
+                licenseAccept.gameObject.SetActive(true);
                 return;
             }
            
@@ -388,7 +389,8 @@ namespace Battle_Royale
                 specialOfferBuyOldPrice.text = Boot.Purchaser.GetFakePrice("com.zalrarel.battlegroundroyale.starter_pack");
             }
 
-            popup.SetActive(false);
+            // Mended: the popup was always hidden (SetActive(false)), so the offer never showed.
+            popup.SetActive(val);
         }
 
         public void ShowSpecialOfferAds(bool val)
@@ -432,7 +434,9 @@ namespace Battle_Royale
         {
 
             this.btnAchievements.gameObject.SetActive(!val);
-            this.btnLeaderBoard.gameObject.SetActive(false);
+            // Mended: this was SetActive(false), so the leaderboard button never showed and
+            // nothing opened the leaderboard.
+            this.btnLeaderBoard.gameObject.SetActive(!val);
             this.btnBuyRadio.gameObject.SetActive(!val);
 
             if (PlayerPrefs.GetInt("Restored", 0) == 0)
@@ -443,7 +447,8 @@ namespace Battle_Royale
             {
                 btnRestorePurchasing.gameObject.SetActive(false);
             }
-            btnRestorePurchasing.gameObject.SetActive(false);
+            // Mended: a line here hid the button again whatever the "Restored" flag said, so
+            // Restore purchases could never be pressed.
             this.inputNick.gameObject.SetActive(!val);
             this.btnPlay.gameObject.SetActive(!val);
             this.btnShop.gameObject.SetActive(!val);

@@ -906,7 +906,9 @@ namespace Battle_Royale
             // as skip.
             if (Input.GetKeyUp(KeyCode.Escape))
             {
-                if (menuState == MenuState.Main || (!paused && mainState == MainState.Game))
+                // Mended: the daily panel opens over the main page without a menu state of its own,
+                // so Escape that closes it (UIDaily.Update) also quit the game.
+                if ((menuState == MenuState.Main && !_daily.gameObject.activeSelf) || (!paused && mainState == MainState.Game))
                     Boot.androidQuit();
                 else if (menuState == MenuState.Scene)
                     OnBtnSkip(null);

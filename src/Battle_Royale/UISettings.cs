@@ -157,6 +157,8 @@ namespace Battle_Royale
             labelHigh.text = localization.Get("high");
             labelQuality.text = localization.Get("quality");
             LanguageText.text = localization.Get("language");
+            // Marks the current language (the entries follow Localization.languages); nothing called ActiveShow.
+            ActiveShow(localization.GetIndex(localization.CurrentLang));
         }
 
         public void SwitchLanguage(Localization.PseudoLanguage langCode)

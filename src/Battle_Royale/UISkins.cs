@@ -7,26 +7,21 @@ using UnityEngine.UI;
 namespace Battle_Royale
 {
     /// <summary>
-    /// Skin page: steps through the shop skins of the game data (hidden ones left out), showing
-    /// the name and the price or the owned state. Every step shows the skin on the lobby
-    /// character through OnSkinChanged; an owned one is kept by Select or Back.
+    /// Skin page: one row per shop skin of the game data (hidden ones left out), named after the
+    /// skin and showing its price or owned state. Tapping a row shows that skin on the lobby
+    /// character through OnSkinChanged; Buy gets it the way its data says, and an owned one is
+    /// kept by Select or Back.
     /// </summary>
     public class UISkins : BaseUI
     {
         [SerializeField]
-        private ButtonAdvanced btnPrev;
-        [SerializeField]
-        private ButtonAdvanced btnNext;
+        private Transform rows;
         [SerializeField]
         private ButtonAdvanced btnBuy;
         [SerializeField]
         private ButtonAdvanced btnSelect;
         [SerializeField]
         private Text textName;
-        [SerializeField]
-        private Text textPrice;
-        [SerializeField]
-        private GameObject selectedMark;
 
         [Header("Localization")]
         [SerializeField]
@@ -34,6 +29,7 @@ namespace Battle_Royale
 
         private Localization localization;
         private List<SkinData> items;
+        private readonly List<Text> rowTexts = new List<Text>();
         private int index;
 
         public event Action<string> OnSkinChanged = delegate { };
@@ -50,8 +46,6 @@ namespace Battle_Royale
             localization = Boot.Localization;
             localization.OnLanguageChanged += InitLocalization;
 
-            btnPrev.OnClick += (b) => Step(-1);
-            btnNext.OnClick += (b) => Step(1);
             btnBuy.OnClick += (b) => Buy();
             btnSelect.OnClick += (b) => OnSkinSelected();
         }
@@ -59,6 +53,8 @@ namespace Battle_Royale
         public void InitLocalization()
         {
             btnBuyText.text = localization.Get("buy");
+            if (items != null)
+                UpdateView();
         }
 
         protected override void OnShow()
@@ -89,33 +85,49 @@ namespace Battle_Royale
 
         private void ShowProfileSkin()
         {
-            items = Boot.Data.Game.skins.Where(s => !s.hidden).ToList();
+            if (items == null)
+            {
+                items = Boot.Data.Game.skins.Where(s => !s.hidden).ToList();
+                for (int i = 0; i < items.Count; i++)
+                    rowTexts.Add(AddRow(items[i].name, i));
+            }
             index = Mathf.Max(0, items.FindIndex(s => s.name == Boot.Data.Profile.skin));
             UpdateView();
         }
 
-        private void Step(int delta)
+        private Text AddRow(string name, int i)
         {
-            index = (index + delta + items.Count) % items.Count;
+            var row = new GameObject(name);
+            row.transform.SetParent(rows, false);
+            row.AddComponent<ButtonAdvanced>().OnClick += (b) => Choose(i);
+            return row.AddComponent<Text>();
+        }
+
+        private void Choose(int i)
+        {
+            index = i;
             UpdateView();
             OnSkinChanged(Current.name);
         }
 
         private void UpdateView()
         {
-            var skin = Current;
-            var owned = Boot.Data.Profile.HasSkin(skin.name);
-            var inUse = skin.name == Boot.Data.Profile.skin;
+            for (int i = 0; i < items.Count; i++)
+                rowTexts[i].text = items[i].name + " " + GetState(items[i]);
 
-            textName.text = skin.name;
-            textPrice.text = owned ? string.Empty : GetPrice(skin);
+            var owned = Boot.Data.Profile.HasSkin(Current.name);
+            textName.text = Current.name;
             btnBuy.gameObject.SetActive(!owned);
-            btnSelect.gameObject.SetActive(owned && !inUse);
-            selectedMark.SetActive(inUse);
+            btnSelect.gameObject.SetActive(owned && Current.name != Boot.Data.Profile.skin);
         }
 
-        private string GetPrice(SkinData skin)
+        private string GetState(SkinData skin)
         {
+            if (skin.name == Boot.Data.Profile.skin)
+                return localization.Get("inUse");
+            if (Boot.Data.Profile.HasSkin(skin.name))
+                return localization.Get("owned");
+
             switch (skin.purchaseType)
             {
                 case SkinData.PurchaseType.InGameCurrency:
@@ -129,8 +141,8 @@ namespace Battle_Royale
 
         /// <summary>
         /// Goes the way the skin's data says: money through the buy confirmation, a store product
-        /// through the purchaser (which grants it and calls PurchaseCallBack), a rewarded ad, or
-        /// the promo / social page.
+        /// through the purchaser (the view is redrawn after it, as it may grant at once), a
+        /// rewarded ad, or the promo / social page.
         /// </summary>
         private void Buy()
         {
@@ -142,6 +154,7 @@ namespace Battle_Royale
                     break;
                 case SkinData.PurchaseType.IAP:
                     Boot.Purchaser.BuyProductID(skin.purchase_code);
+                    UpdateView();
                     break;
                 case SkinData.PurchaseType.ADS:
                     Boot.AdsManager.ShowRewarded(() => Grant(skin.name), () => { });

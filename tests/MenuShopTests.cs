@@ -1,0 +1,89 @@
+using Xunit;
+
+public class MenuShopTests
+{
+    // The last menu screen printed: the money bar comes first on every menu screen.
+    private static string Last(Game game) => game.Output.Substring(game.Output.LastIndexOf("textMoney:"));
+
+    [Fact]
+    public void ShopPagesListItemsBuyAndSelectAndKeepTheChoice()
+    {
+        var game = new Game().Run("wait 5", "click btnShop", "click btnSkins", "screen",
+            "click Criminal", "click btnBuy", "click btnSelect",
+            "click btnEmodjis", "click hokey_pokey", "click btnBuy", "screen", "click btnYes", "click btnBack", "screen");
+        Assert.Contains("Recruit: Recruit In use", game.Output);
+        Assert.Contains("Soldier: Soldier 800", game.Output);
+        Assert.Contains("title: Buy HOKEY_POKEY?", game.Output);
+        Assert.Contains("[btnSkins]", Last(game));
+        Assert.Contains("textMoney: 0\n", Last(game));
+
+        game.Run("wait 5", "click btnShop", "click btnSkins", "screen", "click btnBack", "click btnEmodjis", "screen");
+        Assert.Contains("Criminal: Criminal In use", game.Output);
+        Assert.Contains("Recruit: Recruit Owned", game.Output);
+        Assert.Contains("hokey_pokey: hokey_pokey In use", Last(game));
+        Assert.Contains("wave: wave Owned", Last(game));
+        Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
+    }
+
+    [Fact]
+    public void MoneyPacksStarterPackAndRestorePurchases()
+    {
+        var game = new Game().Run("wait 5", "click btnShop", "click btnCashShop", "screen", "click money_pack_1", "click btnBack", "click btnBack",
+            "click btnRestorePurchasing", "click accept", "wait 4", "click btnCollect", "screen");
+        Assert.Contains("[money_pack_1]\npriceView: \n", game.Output);
+        Assert.Contains("RestorePurchases FAIL. Not initialized.", game.Log);
+        Assert.Contains("textMoney: 1010", Last(game));
+        Assert.DoesNotContain("[btnRestorePurchasing]", Last(game));
+
+        game.Run("wait 9", "screen", "click buySpecialOffer", "screen");
+        Assert.Contains("specialOfferBuyNowPrice: \n", game.Output);
+        Assert.Contains("textMoney: 11010", Last(game));
+        Assert.Contains("radioCount: 24", Last(game));
+        Assert.DoesNotContain("[btnRestorePurchasing]", game.Output);
+        Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
+    }
+
+    [Fact]
+    public void FreeCashAndRadioForAnAd()
+    {
+        var game = new Game().Run("wait 5", "click adsButton", "screen", "click btnClose", "wait 2",
+            "click btnBuyRadio", "click btnYes", "click btnBuyRadio", "click btnNo", "screen");
+        Assert.Contains("textMoney: 300", game.Output);
+        Assert.Contains("moneyText: 10\n[btnClose]", game.Output);
+        Assert.Contains("textMoney: 310", Last(game));
+        Assert.Contains("radioCount: 4", Last(game));
+        Assert.Contains("[btnPlay]", Last(game));
+        Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
+    }
+
+    [Fact]
+    public void UpgradesCostMoneyRaiseTheLevelAndAreSaved()
+    {
+        var game = new Game().Run("wait 5", "click btnShop", "click btnCashShop", "click money_pack_3", "click btnBack",
+            "click btnUpgrade", "click UpgradeMelees", "click btnYes", "click vehiclesTabBtn", "click HackBaggy", "click btnYes", "screen");
+        Assert.Contains("textMoney: 2100", Last(game));
+        Assert.Contains("HackBaggyPrice: 1200\nperText: 10%\npercText: 40%\ntimeText: 4s", Last(game));
+
+        game.Run("wait 5", "click btnUpgrade", "screen", "click vehiclesTabBtn", "screen");
+        Assert.Contains("UpgradeMeleesPrice: 600\nheaderText: \nstats: +1%", game.Output);
+        Assert.Contains("HackBaggyPrice: 1200", Last(game));
+        Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
+    }
+
+    [Fact]
+    public void NotEnoughMoneyIsRefusedNoKeepsTheMoneyAndTheTopLevelEndsUpgrades()
+    {
+        var game = new Game().Run("wait 5", "click btnShop", "click btnSkins", "click Soldier", "click btnBuy", "screen",
+            "click btnClose", "click btnBack", "click btnEmodjis", "click hokey_pokey", "click btnBuy", "click btnNo", "screen");
+        Assert.Contains("title: Not enough money\nmessage: You need 800 to buy Soldier", game.Output);
+        Assert.Contains("textMoney: 300", Last(game));
+        Assert.Contains("hokey_pokey: hokey_pokey 300", Last(game));
+
+        game.Run("wait 5", "click btnShop", "click btnCashShop", "click money_pack_4", "click money_pack_1", "click btnBack",
+            "click btnUpgrade", "click UpgradeMelees", "click btnYes", "click UpgradeMelees", "click btnYes", "click UpgradeMelees",
+            "click btnYes", "click UpgradeMelees", "click btnYes", "click UpgradeMelees", "click btnYes", "screen");
+        Assert.Contains("textMoney: 10\n", Last(game));
+        Assert.Contains("stats: +5%", Last(game));
+        Assert.DoesNotContain("[UpgradeMelees]", Last(game));
+    }
+}
