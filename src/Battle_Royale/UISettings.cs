@@ -157,7 +157,8 @@ namespace Battle_Royale
             labelHigh.text = localization.Get("high");
             labelQuality.text = localization.Get("quality");
             LanguageText.text = localization.Get("language");
-            // Marks the current language (the entries follow Localization.languages); nothing called ActiveShow.
+            // Mended: nothing called ActiveShow, so no language showed as the chosen one; the entries
+            // follow the order of Localization.languages.
             ActiveShow(localization.GetIndex(localization.CurrentLang));
         }
 
