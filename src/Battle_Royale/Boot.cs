@@ -701,7 +701,7 @@ namespace Battle_Royale
 
 		public static void androidQuit()
 		{
-			// Mended: off Android the Java bridge does nothing, so Escape never quit; the player quits there.
+			// Off Android there is no Java bridge to exit through; the player quits itself.
 			if (Application.platform != RuntimePlatform.Android) { Application.Quit(); return; }
 			AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");

@@ -23,8 +23,7 @@ namespace Battle_Royale
             for (int i = 0; i < _lines.Count; i++)
             {
                 _lines[i].Init();
-                // Mended: progress came only from the cloud copy (empty on a new account), never from
-                // the profile this screen shows, so the progress texts stayed empty.
+                // Progress starts from the profile; the cloud copy may update it later.
                 _lines[i].SetProgress(Boot.Data.Profile.achievements[(int)_lines[i].type]);
             }
         }

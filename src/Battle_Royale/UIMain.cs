@@ -314,8 +314,6 @@ namespace Battle_Royale
 
             if (PlayerPrefs.GetInt("LicenseAccept") != 1)
             {
-                // Mended: this hid the dialog and recorded acceptance itself, so the licence was
-                // never shown; UIMessageBoxLicense takes the acceptance.
                 licenseAccept.gameObject.SetActive(true);
                 return;
             }
@@ -389,7 +387,6 @@ namespace Battle_Royale
                 specialOfferBuyOldPrice.text = Boot.Purchaser.GetFakePrice("com.zalrarel.battlegroundroyale.starter_pack");
             }
 
-            // Mended: the popup was always hidden (SetActive(false)), so the offer never showed.
             popup.SetActive(val);
         }
 
@@ -434,8 +431,6 @@ namespace Battle_Royale
         {
 
             this.btnAchievements.gameObject.SetActive(!val);
-            // Mended: this was SetActive(false), so the leaderboard button never showed and
-            // nothing opened the leaderboard.
             this.btnLeaderBoard.gameObject.SetActive(!val);
             this.btnBuyRadio.gameObject.SetActive(!val);
 
@@ -447,8 +442,6 @@ namespace Battle_Royale
             {
                 btnRestorePurchasing.gameObject.SetActive(false);
             }
-            // Mended: a line here hid the button again whatever the "Restored" flag said, so
-            // Restore purchases could never be pressed.
             this.inputNick.gameObject.SetActive(!val);
             this.btnPlay.gameObject.SetActive(!val);
             this.btnShop.gameObject.SetActive(!val);

@@ -906,8 +906,7 @@ namespace Battle_Royale
             // as skip.
             if (Input.GetKeyUp(KeyCode.Escape))
             {
-                // Mended: the daily panel opens over the main page without a menu state of its own,
-                // so Escape that closes it (UIDaily.Update) also quit the game.
+                // The daily panel has no menu state of its own: the Escape that closes it does not quit.
                 if ((menuState == MenuState.Main && !_daily.gameObject.activeSelf) || (!paused && mainState == MainState.Game))
                     Boot.androidQuit();
                 else if (menuState == MenuState.Scene)

@@ -157,8 +157,7 @@ namespace Battle_Royale
             labelHigh.text = localization.Get("high");
             labelQuality.text = localization.Get("quality");
             LanguageText.text = localization.Get("language");
-            // Mended: nothing called ActiveShow, so no language showed as the chosen one; the entries
-            // follow the order of Localization.languages.
+            // The markers follow the order of Localization.languages.
             ActiveShow(localization.GetIndex(localization.CurrentLang));
         }
 
