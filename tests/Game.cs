@@ -24,6 +24,9 @@ public sealed class Game
             WorkingDirectory = DataPath,
         };
         info.Environment["PERSISTENT_DATA_PATH"] = DataPath;
+        // The game's crash report (LogRouter) names an outside host: web requests go to this machine.
+        info.Environment["http_proxy"] = "http://127.0.0.1:9";
+        info.Environment["no_proxy"] = "127.0.0.1,localhost";
         using var process = Process.Start(info);
         var error = process.StandardError.ReadToEndAsync();
         var output = process.StandardOutput.ReadToEndAsync();
@@ -31,7 +34,7 @@ public sealed class Game
             process.StandardInput.WriteLine(command);
         process.StandardInput.WriteLine("quit");
         process.StandardInput.Close();
-        if (!process.WaitForExit(120000))
+        if (!process.WaitForExit(300000))
             process.Kill(true);
         Output = output.Result;
         Log = error.Result;

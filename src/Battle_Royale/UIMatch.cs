@@ -207,11 +207,20 @@ namespace Battle_Royale
             this.MapPressed = this.map;
             this.map = false;
         }
+        /// <summary>
+        /// The ring timer is red while the ring shrinks and white while it pauses.
+        /// </summary>
         public void SetStateTimer(bool stste)
         {
+            battleRingTimerImage.color = stste ? Color.red : Color.white;
         }
+        /// <summary>
+        /// Seconds left of the current ring phase (a phase lasts 60 s).
+        /// </summary>
         public void SetTimeTimer(int time)
         {
+            battleRingTimerText.text = str.S(time).ToString();
+            battleRingTimerImage.fillAmount = time / 60f;
         }
 
     }

@@ -168,7 +168,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void ResetStandIn()
+        internal static new void ResetStandIn()
         {
             live.Clear();
             pendingAwake.Clear();

@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Linq;
+using Battle_Royale;
+using UnityEngine;
+using Xunit;
+
+// Jobs 19 to 21 after landing, driven in this process the way the host drives the game (the host's commands
+// call Automation); the tests read the ring, crates, vehicles and characters where nothing on screen shows them.
+[Collection("InProcessGame")]
+public class BattleZoneVehicleTests
+{
+    private static void Menu()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N")));
+        EngineLoop.Reset();
+        EngineLoop.Start("Start");
+        EngineLoop.Run(5);
+    }
+
+    // Play -> BattleGround; the parachute is pressed once the helicopter (flying at the ring's centre) is within
+    // the distance of that centre, then the fall; returns the player.
+    private static Character Land(float fromCentre)
+    {
+        Automation.Click("btnPlay");
+        EngineLoop.Run(1);
+        Automation.Click("btnBattleGround");
+        for (int i = 0; i < 3000; i++)
+        {
+            var heli = Boot.Stager == null ? null : Boot.Stager.Heli;
+            if (heli != null && Vector2.Distance(new Vector2(heli.transform.position.x, heli.transform.position.z), Boot.Stager.ZCenter) < fromCentre
+                && Automation.Click("btnParachute"))
+                break;
+            EngineLoop.Frame();
+        }
+        EngineLoop.Run(6);
+        return Boot.NetGame.SelfPlayer.Character;
+    }
+
+    // Turns the camera with a drag on the screen (0.3 degree a point) and walks with the stick to the point.
+    private static void WalkTo(Character c, Vector3 point, float within)
+    {
+        for (int i = 0; i < 20; i++)
+        {
+            Vector3 d = point - c.transform.position;
+            d.y = 0;
+            if (d.magnitude < within)
+                return;
+            Automation.Drag("UIRotate", Mathf.DeltaAngle(Boot.CommonCamera.Horizontal, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg) / 0.3f, 0);
+            float far = Mathf.Min(d.magnitude - within, 30);
+            Automation.Drag("UIStick", 0, far > 4 ? 100 : 30, far > 4 ? (far - 3) / 6.7f : 0.3f);
+        }
+    }
+
+    // Jobs 19 and 20: the radio button uses a radio and calls a crate in above the player; it falls and its loot
+    // is picked up. The ring shrinks at its speed; outside it the player loses ZHealth every second; after a
+    // minute of shrinking it pauses. A random crate with loot falls in the ring.
+    [Fact]
+    public void RadioCrateIsLootedRingShrinksHurtsOutsidePausesRandomCrateFalls()
+    {
+        Menu();
+        var c = Land(1000);
+        var stager = Boot.Stager;
+        Assert.True(Automation.Click("btnRadio"));
+        Assert.Contains("textRadio: 2", Automation.Screen());
+        var crate = UnityEngine.Object.FindObjectsOfType<RadioDrop>().Single(d => !(d is RandomRadioDrop));
+        Assert.Equal(Vector3.zero, Vector3.Scale(crate.transform.position - c.transform.position, new Vector3(1, 0, 1)));
+        Assert.InRange(crate.transform.position.y - c.transform.position.y, 38, Boot.Starter.radioDropHeight);
+        EngineLoop.Run(Boot.Starter.radioDropHeight / Boot.Starter.radioDropSpeed + 1);
+        string screen = Automation.Screen();
+        Assert.Contains("textMedkits: 2", screen);
+        Assert.Matches("jacketPercentText: (100|95)%", screen);
+        Assert.False(crate.gameObject.activeInHierarchy);
+
+        float radius = stager.ZRadius;
+        EngineLoop.Run(1);
+        Assert.InRange(radius - stager.ZRadius, Boot.Starter.zoneSpeed - 0.1f, Boot.Starter.zoneSpeed + 0.1f);
+        for (int i = 0; i < 60 && stager.IsInZone(c.transform.position); i++)
+            EngineLoop.Run(1);
+        int life = c.Health + c.Jacket;
+        EngineLoop.Run(3);
+        Assert.InRange(life - c.Health - c.Jacket, 2 * stager.ZHealth, 3 * stager.ZHealth);
+
+        for (int i = 0; i < 60 && stager.ZRadius > Boot.Starter.zoneRadius - 60 * Boot.Starter.zoneSpeed + 1; i++)
+            EngineLoop.Run(1);
+        radius = stager.ZRadius;
+        EngineLoop.Run(25);
+        Assert.Equal(radius, stager.ZRadius);
+        Assert.Matches(@"battleRingTimerText: [1-9]\d*\n", Automation.Screen());
+        RandomRadioDrop random = null;
+        for (int i = 0; i < 300 && random == null; i++, EngineLoop.Frame())
+            random = UnityEngine.Object.FindObjectsOfType<RandomRadioDrop>().FirstOrDefault();
+        Assert.True(stager.IsInZone(random.transform.position));
+        Assert.Contains(random.Data, item => item.type == ItemType.Medkit);
+        EngineLoop.Reset();
+    }
+
+    // Job 21: by a vehicle its get-in button shows and runs the hack (at level 5 of the upgrades); inside, Fire
+    // fires the vehicle's gun, the stick drives it, ramming a character hurts it, and the get-out button leaves
+    // at the exit point.
+    [Fact]
+    public void GetInHacksFiresDrivesRamsAndGetsOut()
+    {
+        Menu();
+        Automation.Click("btnSettings");
+        Automation.Click("btnClassic");
+        Automation.Key(KeyCode.Escape);
+        for (int i = 0; i < 4; i++)
+            Boot.Data.SetUpgradeVehiclesSlot(i, 5);
+        var c = Land(70);
+        var v = UnityEngine.Object.FindObjectsOfType<BaseVehicle>().Where(x => x.CanShot).OrderBy(x => Vector3.Distance(x.transform.position, c.transform.position)).First();
+        WalkTo(c, v.GetOutPos.position, 0.7f);
+        Assert.Contains("[btnGetIn]", Automation.Screen());
+        for (int i = 0; i < 10 && !c.InCar; i++)
+        {
+            Automation.Click("btnGetIn");
+            EngineLoop.Run(3.1f);
+        }
+        Assert.Same(v, c.ActiveVehicle);
+        string screen = Automation.Screen();
+        Assert.Contains("[btnGetOut]", screen);
+        Assert.Contains("[btnFire]", screen);
+        var effects = UnityEngine.Object.FindObjectsOfType<BaseEffect>();
+        Automation.Hold("btnFire", 4.5f);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<BaseEffect>(), e => !effects.Contains(e) && Vector3.Dot(e.transform.position - v.GunPosition, v.GunForward) > 0);
+
+        var bot = Boot.NetGame.Players.Select(p => p.Character).First(x => x != null && x != c && !x.IsDead);
+        var agent = bot.GetComponent<UnityEngine.AI.NavMeshAgent>();
+        bot.PlayerBot.enabled = false;
+        agent.isStopped = true;
+        agent.Warp(v.transform.position + v.transform.forward * 14);
+        int health = bot.Health;
+        Vector3 start = v.transform.position, forward = v.transform.forward;
+        Automation.Drag("UIStick", 0, 100, 3);
+        Assert.True(Vector3.Dot(v.transform.position - start, forward) > 20);
+        Assert.True(bot.IsDead || bot.Health < health);
+
+        EngineLoop.Run(2);
+        Assert.True(Automation.Click("btnGetOut"));
+        Assert.False(c.InCar);
+        Assert.InRange(Vector3.Distance(c.transform.position, v.GetOutPos.position), 0, 0.5f);
+        EngineLoop.Run(1);
+        Assert.Contains("[btnGetIn]", Automation.Screen());
+        EngineLoop.Reset();
+    }
+
+    // The hack's chance follows the upgrade level of the vehicle's kind (bought in the upgrades menu): a roll of
+    // 1 to 100 below 30 at level 0 and below 80 at level 5 gets in.
+    [Fact]
+    public void HackChanceFollowsTheVehicleKindsUpgradeLevel()
+    {
+        Menu();
+        var baggy = new GameObject("Baggy").AddComponent<Car>();
+        int Wins() => Enumerable.Range(0, 4000).Count(_ => Boot.BrakeManager.Start(baggy));
+        Assert.InRange(Wins(), 1040, 1280);
+        foreach (var name in new[] { "btnShop", "btnCashShop", "money_pack_5", "money_pack_5", "btnBack", "btnBack", "btnUpgrade", "vehiclesTabBtn" })
+            Automation.Click(name);
+        for (int i = 0; i < 5; i++)
+        {
+            Automation.Click("HackBaggy");
+            Automation.Click("btnYes");
+        }
+        Assert.Contains("percText: 80%", Automation.Screen());
+        Assert.InRange(Wins(), 3040, 3280);
+        EngineLoop.Reset();
+    }
+}
