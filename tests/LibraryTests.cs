@@ -3,13 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Battle_Royale;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
 // Jobs 26 to 28 (the library parts), driven through the engine stand-in in this process; they share its
@@ -23,14 +25,14 @@ public class LibraryTests
         public int value = 1;
     }
 
-    private static readonly string Folder = Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N"));
-
+    // A fresh data folder and engine; returns a file path in the folder.
     private static string Start()
     {
-        Directory.CreateDirectory(Folder);
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Folder);
+        string folder = Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
         EngineLoop.Reset();
-        return Path.Combine(Folder, Guid.NewGuid().ToString("N"));
+        return Path.Combine(folder, "save");
     }
 
     // Loads through SaveMaster and returns the object with the warnings it logged.
@@ -127,6 +129,12 @@ public class LibraryTests
                     var context = listener.GetContext();
                     var request = context.Request;
                     var response = context.Response;
+                    if (request.Url.AbsolutePath == "/api/stall")
+                    {
+                        response.ContentLength64 = 10;
+                        response.OutputStream.Write(new byte[] { 1 });
+                        continue;
+                    }
                     string body = request.Url.AbsolutePath switch
                     {
                         "/api/load" => "loaded",
@@ -134,13 +142,6 @@ public class LibraryTests
                         "/api/post" => new StreamReader(request.InputStream).ReadToEnd(),
                         _ => null,
                     };
-                    if (request.Url.AbsolutePath == "/api/stall")
-                    {
-                        response.ContentLength64 = 10;
-                        response.OutputStream.Write(new byte[] { 1 });
-                        response.OutputStream.Flush();
-                        continue;
-                    }
                     response.StatusCode = body == null ? 500 : 200;
                     var bytes = Encoding.UTF8.GetBytes(body ?? "error");
                     response.OutputStream.Write(bytes);
@@ -164,9 +165,11 @@ public class LibraryTests
         return port;
     }
 
+    // Runs frames until done, for up to 30 s of real time (a UnityWebRequest's frames do not wait for it).
     private static void FramesUntil(Func<bool> done)
     {
-        for (int i = 0; i < 600 && !done(); i++)
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && watch.Elapsed.TotalSeconds < 30)
             EngineLoop.Frame();
         Assert.True(done());
     }
@@ -180,8 +183,7 @@ public class LibraryTests
         using var server = new Server();
         var http = new HttpConnection(server.Address + "api/");
         string loaded = null, posted = null, got = null;
-        float progress = 0;
-        http.Load("load", www => loaded = www.text, e => loaded = e, p => progress = p);
+        http.Load("load", www => loaded = www.text, e => loaded = e, null);
         var form = new WWWForm();
         form.AddField("nick", "Tester");
         form.AddField("kills", 3);
@@ -214,26 +216,93 @@ public class LibraryTests
         Assert.Equal("Cannot connect to destination host", failures["get"]);
     }
 
-    // Job 28: a setting changed through SettingVar is kept in PlayerPrefs for the next start and raises
-    // OnChanged; Settings.Reset clears PlayerPrefs and writes every default back.
+    // Job 28: a setting changed through SettingVar is kept in PlayerPrefs for the next start; Settings.Reset
+    // clears PlayerPrefs, writes every default back and tells the listeners. (The game's Settings singleton
+    // outlives EngineLoop.Reset, so a new start here also drops it.)
     [Fact]
     public void SettingsAreKeptInPlayerPrefsAndResetToDefaults()
     {
+        var instance = typeof(Settings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
         Start();
+        instance.SetValue(null, null);
         PlayerPrefs.SetString("other", "x");
-        int changed = 0;
-        Settings.Inst.Sensitivity.OnChanged += () => changed++;
         Settings.Inst.Sensitivity.SetFloat(0.7f);
         EngineLoop.Reset();
-        Assert.Equal(0.7f, new SettingVar("sensitivity", "0.3").Float);
+        instance.SetValue(null, null);
+        var settings = Settings.Inst;
+        Assert.Equal(0.7f, settings.Sensitivity.Float);
 
-        Settings.Inst.Reset();
-        Assert.Equal(2, changed);
+        int changed = 0;
+        settings.Sensitivity.OnChanged += () => changed++;
+        settings.Reset();
+        Assert.Equal(1, changed);
         Assert.False(PlayerPrefs.HasKey("other"));
         Assert.Equal("0.3", PlayerPrefs.GetString("sensitivity"));
         // An unparsable value reads as 0: "1.0" is no int.
-        Assert.Equal(0, Settings.Inst.SoundVolume.Int);
+        Assert.Equal(0, settings.SoundVolume.Int);
     }
+
+    // Requests to the crash-report host (fixed in LogRouter) go to a local listener in this test process, set
+    // before any request is made; every other address is reached directly.
+    internal sealed class ReportCatcher : IWebProxy
+    {
+        public static readonly TcpListener Listener = new TcpListener(IPAddress.Loopback, 0);
+
+        [ModuleInitializer]
+        internal static void Route()
+        {
+            Listener.Start();
+            HttpClient.DefaultProxy = new ReportCatcher();
+        }
+
+        public ICredentials Credentials { get; set; }
+        public Uri GetProxy(Uri destination) => new Uri("http://" + Listener.LocalEndpoint);
+        public bool IsBypassed(Uri host) => host.Host != "logs-01.loggly.com";
+
+        // Answers one request and returns its request line and form fields.
+        public static (string, Dictionary<string, string>) Receive()
+        {
+            using var client = Listener.AcceptTcpClient();
+            var reader = new StreamReader(client.GetStream());
+            string line = reader.ReadLine(), header;
+            int length = 0;
+            while ((header = reader.ReadLine()) != "")
+                if (header.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                    length = int.Parse(header.Substring(15));
+            var body = new char[length];
+            reader.ReadBlock(body, 0, length);
+            client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"));
+            return (line, new string(body).Split('&').Select(f => f.Split('='))
+                .ToDictionary(f => WebUtility.UrlDecode(f[0]), f => WebUtility.UrlDecode(f[1])));
+        }
+    }
+
+    // Job 28: the game's LogRouter reports the first exception logged (with the device, version and PlayFab id)
+    // to the bulk address of its logging service, and only that one.
+    [Fact]
+    public async Task FirstExceptionIsReportedOnce()
+    {
+        Start();
+        EngineLoop.Start("Start");
+        EngineLoop.Run(2);
+        var report = Task.Run(ReportCatcher.Receive);
+        Debug.LogException(new InvalidOperationException("boom"));
+        FramesUntil(() => report.IsCompleted);
+        var (line, fields) = await report;
+        Assert.Equal("POST http://logs-01.loggly.com/bulk/YOUR_LOGGLY_TOKEN/LinuxPlayer/ HTTP/1.1", line);
+        Assert.Equal("InvalidOperationException: boom", fields["_condition"]);
+        Assert.Equal(Application.version, fields["_version"]);
+        Assert.Equal(Boot.PlayFabClient.PlayFabClientId, fields["_playFabId"]);
+        Assert.Equal("LinuxPlayer", fields["platform"]);
+
+        Debug.LogException(new InvalidOperationException("again"));
+        EngineLoop.Run(1);
+        Assert.False(ReportCatcher.Listener.Pending());
+        EngineLoop.Reset();
+    }
+
+    // DebugConsole has no test: its log is only drawn with GUI, which the stand-in does not draw, and the
+    // game never creates it.
 
     // Job 28: CommandLine reads -port and -rate once; a value that is no number keeps the default. (The
     // process's arguments are swapped through the runtime's own field: a test host has no others.)

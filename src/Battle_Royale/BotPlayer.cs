@@ -240,7 +240,6 @@ namespace Battle_Royale
 
         public void SetState(BotState state)
         {
-            if (state != _state) Debug.Log("B3TMP " + name + " " + _state + "->" + state + " pos=" + _position + " weapon=" + (_character != null && _character.Weapon != null && _character.Weapon.CurrentWeapon != null ? _character.Weapon.CurrentWeapon.name : "-") + " t=" + Time.time);
             _state = state;
             switch (state)
             {

@@ -187,6 +187,8 @@ namespace Battle_Royale
             RpcSetBatlle();
 
             EndEmodji -= Battle;
+            // Nothing else calls OnEndEmodji (it was the end of the cancel animation, art that is not here).
+            OnEndEmodji();
         }
 
         public void OnEndEmodji()
@@ -400,6 +402,8 @@ namespace Battle_Royale
                 skin.UpdateJacket(false);
             }
 
+            // Reset before the group request: its answer comes at once and may make this a zombie.
+            isZombi = false;
             StartCoroutine( RequestGroupID() );
 
             parachute = Skin.View.transform.Find("SA_Parachute").gameObject;
@@ -414,7 +418,6 @@ namespace Battle_Royale
 
             weapon.ResetWeapon();
 
-            isZombi = false;
             inited = true;
 
             StartEmodji += Emodji;

@@ -43,7 +43,9 @@ namespace Battle_Royale
 
         /// <summary>
         /// Starts a life of the local character: every slot empty, the ones the profile has not
-        /// opened hidden, no offers and no selection.
+        /// opened hidden, no offers and no selection. The vehicle guns' slots (Tank and on) stay
+        /// hidden: they are open so a vehicle can select its gun, but only hold one in a vehicle,
+        /// where this panel is not shown.
         /// </summary>
         public void Init()
         {
@@ -54,7 +56,7 @@ namespace Battle_Royale
 
             for (int i = 0; i < playerSlots.Count; i++)
             {
-                playerSlots[i].gameObject.SetActive(Boot.Data.Profile.HasSlot(i));
+                playerSlots[i].gameObject.SetActive(Boot.Data.Profile.HasSlot(i) && i < (int)SlotType.Tank);
                 playerSlots[i].SetEmpty();
             }
             HideAllPickupSlots();
@@ -71,6 +73,9 @@ namespace Battle_Royale
             pressedPickupSlot = SlotType.Unknown;
 
             UpdateInputEvent.SafeRaise(this, EventArgs.Empty);
+            // The pickup choice is spent by the update the event runs; kept, the drop of the swapped-out
+            // weapon, entered on the next physics step, would swap it straight back.
+            SelectedPickupSlot = SlotType.Unknown;
         }
 
         public UISlot GetPlayerSlot(SlotType slot)

@@ -76,12 +76,14 @@ namespace UnityEngine
             {
                 return;
             }
-            bool wasActive = gameObject.activeInHierarchy;
+            bool wasActive = gameObject.activeInHierarchy, kept = root.gameObject.keepOnLoad;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             parentValue?.children.Remove(this);
             parentValue = p;
             p?.children.Add(this);
+            // As in Unity, an object taken out to the root stays in the scene it was in (kept on load or not).
+            gameObject.keepOnLoad = p == null && kept;
             if (worldPositionStays)
             {
                 position = pos;

@@ -286,11 +286,21 @@ namespace UnityEngine
                     Vector3 normal;
                     if (da && db)
                     {
-                        if (!Overlaps(a, b))
+                        if (!Penetration(a, b, out Vector3 push))
                         {
                             continue;
                         }
-                        normal = (a.Box.c - b.Box.c).normalized;
+                        // Two moving bodies: each moves half the way out of the other.
+                        ra.transform.position += push * 0.5f;
+                        rb.transform.position -= push * 0.5f;
+                        for (int k = 0; k < withBody; k++)
+                        {
+                            if (rbs[k] == ra || rbs[k] == rb)
+                            {
+                                cols[k].Aabb(out min[k], out max[k]);
+                            }
+                        }
+                        normal = push.normalized;
                     }
                     else if (da || db)
                     {
