@@ -24,6 +24,8 @@ public sealed class Game
             WorkingDirectory = DataPath,
         };
         info.Environment["PERSISTENT_DATA_PATH"] = DataPath;
+        // Each host run draws the same random numbers, so a match plays out the same way every time.
+        info.Environment["RANDOM_SEED"] = "1";
         // The game's crash report (LogRouter) names an outside host: web requests go to this machine.
         info.Environment["http_proxy"] = "http://127.0.0.1:9";
         info.Environment["no_proxy"] = "127.0.0.1,localhost";

@@ -5,9 +5,13 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random _rng = new System.Random();
+        static System.Random _rng = Create();
 
-        internal static void ResetStandIn() => _rng = new System.Random();
+        internal static void ResetStandIn() => _rng = Create();
+
+        // RANDOM_SEED (a number) makes a run repeat itself, as tests need; otherwise every run differs.
+        static System.Random Create() =>
+            int.TryParse(Environment.GetEnvironmentVariable("RANDOM_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
 
         public static float value => (float)_rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * (float)_rng.NextDouble();
