@@ -1,4 +1,4 @@
-// Stand-in helper (no library type): delivers the answers of the plain services (PlayFab, IAP, Ads, Social)
+// Stand-in helper (no library type): delivers the answers of the plain services (Photon, PlayFab, IAP, Ads, Social)
 // on a later frame, from a hidden DontDestroyOnLoad pump object, as a real request would.
 using System;
 using System.Collections.Generic;

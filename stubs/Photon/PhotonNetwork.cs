@@ -40,12 +40,10 @@ public static class PhotonNetwork
 
     private static bool connecting, connected, insideLobby, leaving;
     private static Room current;
-    private static PhotonHandler handler;
     private static readonly List<Room> rooms = new List<Room>();
     private static readonly List<GameObject> instantiated = new List<GameObject>();
     private static readonly HashSet<int> allocated = new HashSet<int>();
     private static readonly Dictionary<int, int> lastSubId = new Dictionary<int, int>();
-    private static readonly List<(int frame, Action action)> queue = new List<(int, Action)>();
 
     public static IPunPrefabPool PrefabPool { get; set; }
 
@@ -72,13 +70,11 @@ public static class PhotonNetwork
         player = new PhotonPlayer(1);
         connecting = connected = insideLobby = leaving = false;
         current = null;
-        handler = null;
         PrefabPool = null;
         rooms.Clear();
         instantiated.Clear();
         allocated.Clear();
         lastSubId.Clear();
-        queue.Clear();
     }
 
     public static void ConnectUsingSettings(string gameVersion)
@@ -312,34 +308,8 @@ public static class PhotonNetwork
         throw new InvalidOperationException("No free view id for owner " + owner);
     }
 
-    /// <summary>Runs the action on a later frame, from the PhotonMono pump object.</summary>
-    internal static void Later(Action action)
-    {
-        if (handler == null)
-        {
-            var go = new GameObject("PhotonMono");
-            Object.DontDestroyOnLoad(go);
-            handler = go.AddComponent<PhotonHandler>();
-        }
-        queue.Add((Time.frameCount, action));
-    }
-
-    internal static void Pump()
-    {
-        while (queue.Count > 0 && queue[0].frame < Time.frameCount)
-        {
-            var action = queue[0].action;
-            queue.RemoveAt(0);
-            try
-            {
-                action();
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(e.ToString());
-            }
-        }
-    }
+    /// <summary>Runs the action on a later frame, like the other plain services' answers.</summary>
+    internal static void Later(Action action) => StandInPump.Later(action);
 
     /// <summary>Calls the named method on every MonoBehaviour of every active object that has it.</summary>
     internal static void Broadcast(string methodName, params object[] args)
@@ -397,13 +367,5 @@ public static class PhotonNetwork
         {
             ExceptionDispatchInfo.Capture(e.InnerException).Throw();
         }
-    }
-}
-
-internal sealed class PhotonHandler : MonoBehaviour
-{
-    private void Update()
-    {
-        PhotonNetwork.Pump();
     }
 }
