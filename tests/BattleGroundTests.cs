@@ -12,7 +12,7 @@ public class BattleGroundTests
 {
     // Settings -> controls (classic ones give the Fire button), Play -> BattleGround, the parachute over the middle
     // of the map, landing; returns the player.
-    private static Character Land(bool classic = false)
+    private static Character Land(bool classic = false, string mode = "btnBattleGround")
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N")));
         EngineLoop.Reset();
@@ -23,7 +23,7 @@ public class BattleGroundTests
         Automation.Key(KeyCode.Escape);
         Automation.Click("btnPlay");
         EngineLoop.Run(1);
-        Automation.Click("btnBattleGround");
+        Automation.Click(mode);
         EngineLoop.Run(30);
         // Jumps when the helicopter comes nearest to the middle of the map, where the items lie.
         for (float last = float.MaxValue; !Automation.Screen().Contains("[btnJumpBig]") && !Automation.Screen().Contains("[btnJump]"); EngineLoop.Frame())
@@ -254,5 +254,52 @@ public class BattleGroundTests
             Assert.Contains("[btnFire]", Automation.Screen());
             Assert.False(Boot.NetGame.SelfPlayer.IsFirstPersonMode);
         });
+    }
+
+    // Job 17, melee: in Zombies the zombies hunt the player, and each swing of their melee weapon hits the player
+    // standing within its reach in front of them for its damage (zombies that swing together add up); the killing
+    // hit raises the player as a zombie that holds the same weapon. The side is drawn at random: a match that makes
+    // the player a zombie is played again.
+    [Fact]
+    public void MeleeSwingHitsWhatIsInFront()
+    {
+        var c = Land(false, "btnZombies");
+        for (int run = 0; c.IsZombi && run < 15; run++)
+        {
+            EngineLoop.Reset();
+            c = Land(false, "btnZombies");
+        }
+        try
+        {
+            var zombi = Boot.Data.Weapons.GetWeapon("Zombi");
+            for (int frame = 0; frame < 1800 && !c.IsZombi; frame++)
+            {
+                int health = c.Health;
+                // Walks toward the nearest zombie while none is near enough to see the player.
+                var near = Boot.NetGame.Players.Where(p => p.Character != null && p.Character != c && p.Character.IsZombi && !p.Character.IsDead)
+                    .Select(p => p.Character.transform.position).OrderBy(p => (p - c.transform.position).magnitude).First();
+                if ((near - c.transform.position).magnitude > 15)
+                {
+                    Automation.Drag("UIRotate", Mathf.DeltaAngle(Boot.CommonCamera.Horizontal, Yaw(c.transform.position, near)) / 0.3f, 0);
+                    Automation.Drag("UIStick", 0, 100, 0.3f);
+                }
+                else
+                    EngineLoop.Frame();
+                if (c.Health == health)
+                    continue;
+                Assert.Contains(Boot.NetGame.Players, p => p.Character != null && p.Character.IsZombi && p.Character != c
+                    && Vector3.Dot(p.Character.transform.forward, c.transform.position - p.Character.transform.position) > 0
+                    && (c.transform.position - p.Character.transform.position).magnitude <= zombi.maxRange + c.Capsule.radius);
+                if (!c.IsZombi)
+                    Assert.Equal(0, (health - c.Health) % (int)zombi.damage);
+            }
+            Assert.True(c.IsZombi);
+            Assert.Equal(c.MaxHealth, c.Health);
+            Assert.Equal("Zombi", c.Weapon.CurrentWeapon.name);
+        }
+        finally
+        {
+            EngineLoop.Reset();
+        }
     }
 }
