@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Battle_Royale
 {
@@ -12,50 +10,10 @@ namespace Battle_Royale
     /// character through OnSkinChanged; Buy gets it the way its data says, and an owned one is
     /// kept by Select or Back.
     /// </summary>
-    public class UISkins : BaseUI
+    public class UISkins : UIShopItems<SkinData>
     {
-        [SerializeField]
-        private Transform rows;
-        [SerializeField]
-        private ButtonAdvanced btnBuy;
-        [SerializeField]
-        private ButtonAdvanced btnSelect;
-        [SerializeField]
-        private Text textName;
-
-        [Header("Localization")]
-        [SerializeField]
-        private Text btnBuyText;
-
-        private Localization localization;
-        private List<SkinData> items;
-        private readonly List<Text> rowTexts = new List<Text>();
-        private int index;
-
         public event Action<string> OnSkinChanged = delegate { };
         public event Action OnSkinSelected = delegate { };
-
-        private SkinData Current
-        {
-            get { return items[index]; }
-        }
-
-        protected override void OnSpawn()
-        {
-            base.OnSpawn();
-            localization = Boot.Localization;
-            localization.OnLanguageChanged += InitLocalization;
-
-            btnBuy.OnClick += (b) => Buy();
-            btnSelect.OnClick += (b) => OnSkinSelected();
-        }
-
-        public void InitLocalization()
-        {
-            btnBuyText.text = localization.Get("buy");
-            if (items != null)
-                UpdateView();
-        }
 
         protected override void OnShow()
         {
@@ -85,49 +43,21 @@ namespace Battle_Royale
 
         private void ShowProfileSkin()
         {
-            if (items == null)
-            {
-                items = Boot.Data.Game.skins.Where(s => !s.hidden).ToList();
-                for (int i = 0; i < items.Count; i++)
-                    rowTexts.Add(AddRow(items[i].name, i));
-            }
-            index = Mathf.Max(0, items.FindIndex(s => s.name == Boot.Data.Profile.skin));
-            UpdateView();
+            ShowInUse(Boot.Data.Game.skins.Where(s => !s.hidden));
         }
 
-        private Text AddRow(string name, int i)
+        protected override string NameOf(SkinData skin) { return skin.name; }
+
+        protected override bool IsOwned(SkinData skin) { return Boot.Data.Profile.HasSkin(skin.name); }
+
+        protected override bool IsInUse(SkinData skin) { return skin.name == Boot.Data.Profile.skin; }
+
+        protected override void OnChosen(SkinData skin) { OnSkinChanged(skin.name); }
+
+        protected override void Select() { OnSkinSelected(); }
+
+        protected override string PriceOf(SkinData skin)
         {
-            var row = new GameObject(name);
-            row.transform.SetParent(rows, false);
-            row.AddComponent<ButtonAdvanced>().OnClick += (b) => Choose(i);
-            return row.AddComponent<Text>();
-        }
-
-        private void Choose(int i)
-        {
-            index = i;
-            UpdateView();
-            OnSkinChanged(Current.name);
-        }
-
-        private void UpdateView()
-        {
-            for (int i = 0; i < items.Count; i++)
-                rowTexts[i].text = items[i].name + " " + GetState(items[i]);
-
-            var owned = Boot.Data.Profile.HasSkin(Current.name);
-            textName.text = Current.name;
-            btnBuy.gameObject.SetActive(!owned);
-            btnSelect.gameObject.SetActive(owned && Current.name != Boot.Data.Profile.skin);
-        }
-
-        private string GetState(SkinData skin)
-        {
-            if (skin.name == Boot.Data.Profile.skin)
-                return localization.Get("inUse");
-            if (Boot.Data.Profile.HasSkin(skin.name))
-                return localization.Get("owned");
-
             switch (skin.purchaseType)
             {
                 case SkinData.PurchaseType.InGameCurrency:
@@ -144,7 +74,7 @@ namespace Battle_Royale
         /// through the purchaser (the view is redrawn after it, as it may grant at once), a
         /// rewarded ad, or the promo / social page.
         /// </summary>
-        private void Buy()
+        protected override void Buy()
         {
             var skin = Current;
             switch (skin.purchaseType)
