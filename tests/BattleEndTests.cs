@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Battle_Royale;
 using Xunit;
 
 // Jobs 22 to 25 through the host: bots, the end of a match, the modes, emotes / pause / minimap.
@@ -41,6 +42,8 @@ public class BattleEndTests
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
         Assert.Matches("textKiller: .*\\ntextPlace: #\\d+\\ntextReward: \\d+\\ntextKills: 0\\n\\[btnLeave\\]", game.Output);
         int money = 300 + Numbers(game.Output, "textReward: (\\d+)")[^1];
+        // The place shown is the place paid (no kills: the reward is the place's alone).
+        Assert.Equal(new GameModeHandlerPlayAlone().GetReward(Numbers(game.Output, "textPlace: #(\\d+)")[0] - 1, 1, 0), money - 300);
         Assert.Contains("textMoney: " + money + "\n", game.Output);
 
         // A new start on the same data: the money was saved.

@@ -135,7 +135,7 @@ public class BattleGroundTests
             Assert.Equal(ground, c.transform.position.y, 1);
             Automation.Click("btnZoom");
             Assert.True(Boot.NetGame.SelfPlayer.IsFirstPersonMode);
-            Assert.Same(c.transform, Boot.CommonCamera.transform.parent);
+            Assert.Equal(0, Mathf.DeltaAngle(Yaw(Vector3.zero, c.transform.forward), Yaw(Vector3.zero, Boot.CamMain.Cam.transform.forward)), 1);
             Automation.Click("btnZoom");
             Assert.False(Boot.NetGame.SelfPlayer.IsFirstPersonMode);
             Assert.Null(Boot.CommonCamera.transform.parent);

@@ -130,6 +130,7 @@ public class BattleZoneVehicleTests
         agent.isStopped = true;
         agent.Warp(v.transform.position + v.transform.forward * 14);
         int health = bot.Health;
+        Assert.Equal(100, bot.MaxHealth);
         Vector3 start = v.transform.position, forward = v.transform.forward;
         Automation.Drag("UIStick", 0, 100, 3);
         Assert.True(Vector3.Dot(v.transform.position - start, forward) > 20);

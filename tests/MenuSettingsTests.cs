@@ -52,12 +52,13 @@ public class MenuSettingsTests
     }
 
     // Job 10: the leaderboard shows the player's own rank (named by the nick sent to PlayFab) and the tabs
-    // switch; opening it draws the kills list, so the wins tab shows as the one not chosen.
+    // switch; every opening draws the kills list, so the wins tab shows as the one not chosen.
     [Fact]
     public void LeaderboardShowsOwnRankAndTabsSwitch()
     {
         var game = new Game().Run("wait 5", "type inputNick Tester", "wait 1", "click btnLeaderBoard", "wait 1", "screen",
-            "click btnWins", "wait 1", "screen", "click btnKills", "wait 1", "screen");
+            "click btnWins", "wait 1", "screen", "click btnKills", "wait 1", "screen", "click btnWins", "key Escape",
+            "click btnLeaderBoard", "wait 1", "screen");
         var screens = Screens(game);
         const string own = "playerName: Tester\ndelimeter: \nplayerRate: 0\nplayerPosition: 1\n";
         Assert.All(screens, s => Assert.Contains(own, s));
@@ -66,6 +67,8 @@ public class MenuSettingsTests
         Assert.Contains("killsTitleOff: Kills", screens[1]);
         Assert.DoesNotContain("winsTitleOff", screens[1]);
         Assert.Contains("winsTitleOff: Rating", screens[2]);
+        Assert.Contains("winsTitleOff: Rating", screens[3]);
+        Assert.DoesNotContain("killsTitleOff", screens[3]);
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
     }
 

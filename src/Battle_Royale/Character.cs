@@ -329,6 +329,10 @@ namespace Battle_Royale
 
             if (IsBot)
             {
+                syncHealth = int.MaxValue;
+                syncMaxHealth = int.MaxValue;
+                syncJacket = 0;
+                syncMaxJacket = int.MaxValue;
                 if ( IsMaster )
                 {
                     data = ObjectCopier.Clone( Boot.Data.Game.startPlayer );
@@ -360,10 +364,6 @@ namespace Battle_Royale
                 {
                     SetSkin(Boot.Data.Game.defaultSkin);
                 }
-                syncHealth = int.MaxValue;
-                syncMaxHealth = int.MaxValue;
-                syncJacket = 0;
-                syncMaxJacket = int.MaxValue;
                 UpdateUIEnemy();
             }
             else if (IsMine)

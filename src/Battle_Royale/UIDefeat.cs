@@ -36,12 +36,12 @@ namespace Battle_Royale
         }
 
         /// <summary>
-        /// The place is one more than the players still in the match, e.g. 5 left gives #6.
+        /// The place is the count of players still in the match, the player included, e.g. 5 gives #5.
         /// </summary>
         public void Show(string killer, int players, int reward, int kills)
         {
             textKiller.text = killer;
-            textPlace.text = "#" + (players + 1);
+            textPlace.text = "#" + players;
             textReward.text = reward.ToString();
             textKills.text = kills.ToString();
             Activate();

@@ -133,6 +133,8 @@ namespace Battle_Royale
         private void OnPlayerStatistics(object sender, System.EventArgs e)
         {
             Boot.LeaderboardManager.PlayersStatistics -= OnPlayerStatistics;
+            ShowOrHideGroup(true, _groupsWin);
+            ShowOrHideGroup(false, _groupsKills);
 
             Initialize(Boot.LeaderboardManager.GetDataKills(), Boot.LeaderboardManager.GetCurrentUserDataKills());
         }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.AI.NavMesh and NavMeshAgent (plain: an enabled agent is on the mesh and walks
-// straight to its destination; see DESIGN.md "NavMesh").
+// Stand-in for Unity's UnityEngine.AI.NavMesh and NavMeshAgent (plain: the mesh is the top of the Ground layer; an
+// enabled agent stands on it and walks straight to its destination; see DESIGN.md "NavMesh").
 using System;
 
 namespace UnityEngine.AI
@@ -33,7 +33,7 @@ namespace UnityEngine.AI
             {
                 return false;
             }
-            destination = target;
+            destination = OnMesh(target);
             hasPath = true;
             return true;
         }
@@ -53,8 +53,16 @@ namespace UnityEngine.AI
 
         void OnDisable() => ResetPath();
 
+        // The point of the mesh above or below p: the Ground layer's top; off the ground p stays as it is.
+        static Vector3 OnMesh(Vector3 p)
+        {
+            return Physics.Raycast(new Vector3(p.x, 10000f, p.z), Vector3.down, out var hit, 20000f, 1 << LayerMask.NameToLayer("Ground"))
+                ? new Vector3(p.x, hit.point.y, p.z) : p;
+        }
+
         void Update()
         {
+            transform.position = OnMesh(transform.position);
             var to = destination - transform.position;
             float dist = to.magnitude;
             if (!hasPath || isStopped || dist <= stoppingDistance || dist < 1e-4f)
