@@ -6,10 +6,10 @@ using Xunit;
 // Jobs 22 to 25 through the host: bots, the end of a match, the modes, emotes / pause / minimap.
 public class BattleEndTests
 {
-    // Play -> the mode's button; the parachute is opened when the helicopter is over the zone's centre (it flies
-    // there in 10 s from the battle start), so the player lands in the middle of the map.
+    // From the main menu, Play -> the mode's button; the parachute is opened when the helicopter is over the zone's
+    // centre (it flies there in 10 s from the battle start), so the player lands in the middle of the map.
     private static string[] Land(string mode, params string[] then) =>
-        new[] { "wait 5", "click btnPlay", "wait 1", "click " + mode, "wait 40", "click btnParachute", "wait 6", "screen" }
+        new[] { "click btnPlay", "wait 1", "click " + mode, "wait 40", "click btnParachute", "wait 6", "screen" }
             .Concat(then).ToArray();
 
     private static int[] Numbers(string text, string pattern) =>
@@ -20,7 +20,7 @@ public class BattleEndTests
     [Fact]
     public void BotsLandArmAndFight()
     {
-        var game = new Game().Run(Land("btnBattleGround", "wait 100", "screen"));
+        var game = new Game().RunAccepted(Land("btnBattleGround", "wait 100", "screen"));
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
         Assert.Matches("TakeDamage: damage=(?!5\\b)\\d+", game.Log);
         Assert.Contains(Numbers(game.Log, "HandleDead: killId=(-?\\d+)"), id => id > 1);
@@ -36,7 +36,7 @@ public class BattleEndTests
     [Fact]
     public void DefeatThenVictoryRewardsAndRateUs()
     {
-        var game = new Game().Run("wait 5", "click btnPlay", "wait 1", "click btnBattleGround", "wait 34", "click btnParachute",
+        var game = new Game().RunAccepted("click btnPlay", "wait 1", "click btnBattleGround", "wait 34", "click btnParachute",
             "wait 200", "screen", "click btnLeave", "wait 5", "screen");
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
         Assert.Matches("textKiller: .*\\ntextPlace: #\\d+\\ntextReward: \\d+\\ntextKills: 0\\n\\[btnLeave\\]", game.Output);
@@ -45,7 +45,7 @@ public class BattleEndTests
 
         // A new start on the same data: the money was saved.
         game.Run(Land("btnBattleGround", "wait 300", "screen", "click btnDouble", "screen", "click btnLeave", "wait 5",
-            "click btnAchievements", "wait 1", "screen"));
+            "click btnAchievements", "wait 1", "screen").Prepend("wait 5").ToArray());
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
         Assert.DoesNotContain("error:", game.Output);
         Assert.Contains("TextTitle: Winner winner!", game.Output);
@@ -69,7 +69,7 @@ public class BattleEndTests
     [Fact]
     public void SquadAndZombiesModes()
     {
-        var game = new Game().Run(Land("btnSquad", "click btnPause", "click btnQuit", "click btnYes", "wait 5",
+        var game = new Game().RunAccepted(Land("btnSquad", "click btnPause", "click btnQuit", "click btnYes", "wait 5",
             "click btnPlay", "wait 1", "click btnZombies", "wait 40", "click btnParachute", "wait 100", "screen"));
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
         int end = game.Output.IndexOf("[btnPause]");
@@ -91,7 +91,7 @@ public class BattleEndTests
     [Fact]
     public void EmotePauseAndMinimap()
     {
-        var game = new Game().Run(Land("btnBattleGround", "click btnEmodji", "wait 1", "screen", "drag UIStick 0 100",
+        var game = new Game().RunAccepted(Land("btnBattleGround", "click btnEmodji", "wait 1", "screen", "drag UIStick 0 100",
             "wait 1", "screen", "click btnMap", "wait 1", "screen", "click _btnUnpause", "click btnPause", "wait 1", "screen",
             "click btnUnpause", "wait 1", "screen", "click btnPause", "click btnQuit", "wait 1", "screen", "click btnYes", "wait 5",
             "screen"));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Battle_Royale;
 using UnityEngine;
@@ -14,10 +13,7 @@ public class BattleGroundTests
     // of the map, landing; returns the player.
     private static Character Land(bool classic = false, string mode = "btnBattleGround")
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N")));
-        EngineLoop.Reset();
-        EngineLoop.Start("Start");
-        EngineLoop.Run(5);
+        Game.StartHere();
         Automation.Click("btnSettings");
         Automation.Click(classic ? "btnClassic" : "btnNew");
         Automation.Key(KeyCode.Escape);
@@ -78,22 +74,6 @@ public class BattleGroundTests
         }
     }
 
-    // Turns the camera and walks with the stick until the character stands within the distance of the point.
-    private static void WalkTo(Character c, Vector3 point, float within)
-    {
-        for (int i = 0; i < 15; i++)
-        {
-            Vector3 d = point - c.transform.position;
-            d.y = 0;
-            if (d.magnitude < within)
-                return;
-            Automation.Drag("UIRotate", Mathf.DeltaAngle(Boot.CommonCamera.Horizontal, Yaw(c.transform.position, point)) / 0.3f, 0);
-            float far = Mathf.Min(d.magnitude - within, 30);
-            Automation.Drag("UIStick", 0, far > 4 ? 100 : 30, far > 4 ? (far - 3) / 6.7f : 0.3f);
-            EngineLoop.Run(0.5f);
-        }
-    }
-
     // Walks onto the nearest spawn point holding one of the items until one is taken; returns the item's name.
     // Bots loot too: when they leave none, the run is void.
     private static string Loot(Character c, Func<bool> taken, params string[] items)
@@ -104,7 +84,7 @@ public class BattleGroundTests
                 .OrderBy(p => (p.transform.position - c.transform.position).magnitude).FirstOrDefault();
             if (point == null)
                 break;
-            WalkTo(c, point.transform.position, 0.5f);
+            Game.WalkTo(c, point.transform.position, 0.5f);
             EngineLoop.Run(3);
             if (c.Data != null && taken())
                 return point.mapItemName;

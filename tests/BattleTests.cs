@@ -8,7 +8,7 @@ public class BattleTests
     [Fact]
     public void BattleGroundStartsMatchAndParachuteLandsPlayer()
     {
-        var game = new Game().Run("wait 5", "click btnPlay", "wait 1", "click btnBattleGround", "wait 8", "screen",
+        var game = new Game().RunAccepted("click btnPlay", "wait 1", "click btnBattleGround", "wait 8", "screen",
             "wait 26", "screen", "click btnParachute", "wait 4", "screen");
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
         Assert.Contains("this.loadMapName=Map_Battle", game.Log);

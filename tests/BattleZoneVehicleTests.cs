@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Battle_Royale;
 using UnityEngine;
@@ -10,14 +8,6 @@ using Xunit;
 [Collection("InProcessGame")]
 public class BattleZoneVehicleTests
 {
-    private static void Menu()
-    {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N")));
-        EngineLoop.Reset();
-        EngineLoop.Start("Start");
-        EngineLoop.Run(5);
-    }
-
     // Play -> BattleGround; the parachute is pressed once the helicopter (flying at the ring's centre) is within
     // the distance of that centre, then the fall; returns the player.
     private static Character Land(float fromCentre)
@@ -37,28 +27,13 @@ public class BattleZoneVehicleTests
         return Boot.NetGame.SelfPlayer.Character;
     }
 
-    // Turns the camera with a drag on the screen (0.3 degree a point) and walks with the stick to the point.
-    private static void WalkTo(Character c, Vector3 point, float within)
-    {
-        for (int i = 0; i < 20; i++)
-        {
-            Vector3 d = point - c.transform.position;
-            d.y = 0;
-            if (d.magnitude < within)
-                return;
-            Automation.Drag("UIRotate", Mathf.DeltaAngle(Boot.CommonCamera.Horizontal, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg) / 0.3f, 0);
-            float far = Mathf.Min(d.magnitude - within, 30);
-            Automation.Drag("UIStick", 0, far > 4 ? 100 : 30, far > 4 ? (far - 3) / 6.7f : 0.3f);
-        }
-    }
-
     // Jobs 19 and 20: the radio button uses a radio and calls a crate in above the player; it falls and its loot
     // is picked up. The ring shrinks at its speed; outside it the player loses ZHealth every second; after a
     // minute of shrinking it pauses. A random crate with loot falls in the ring.
     [Fact]
     public void RadioCrateIsLootedRingShrinksHurtsOutsidePausesRandomCrateFalls()
     {
-        Menu();
+        Game.StartHere();
         var c = Land(1000);
         var stager = Boot.Stager;
         Assert.True(Automation.Click("btnRadio"));
@@ -101,7 +76,7 @@ public class BattleZoneVehicleTests
     [Fact]
     public void GetInHacksFiresDrivesRamsAndGetsOut()
     {
-        Menu();
+        Game.StartHere();
         Automation.Click("btnSettings");
         Automation.Click("btnClassic");
         Automation.Key(KeyCode.Escape);
@@ -109,7 +84,7 @@ public class BattleZoneVehicleTests
             Boot.Data.SetUpgradeVehiclesSlot(i, 5);
         var c = Land(70);
         var v = UnityEngine.Object.FindObjectsOfType<BaseVehicle>().Where(x => x.CanShot).OrderBy(x => Vector3.Distance(x.transform.position, c.transform.position)).First();
-        WalkTo(c, v.GetOutPos.position, 0.7f);
+        Game.WalkTo(c, v.GetOutPos.position, 0.7f);
         Assert.Contains("[btnGetIn]", Automation.Screen());
         for (int i = 0; i < 10 && !c.InCar; i++)
         {
@@ -149,7 +124,7 @@ public class BattleZoneVehicleTests
     [Fact]
     public void HackChanceFollowsTheVehicleKindsUpgradeLevel()
     {
-        Menu();
+        Game.StartHere();
         var baggy = new GameObject("Baggy").AddComponent<Car>();
         int Wins() => Enumerable.Range(0, 4000).Count(_ => Boot.BrakeManager.Start(baggy));
         Assert.InRange(Wins(), 1040, 1280);

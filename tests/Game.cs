@@ -1,10 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using Battle_Royale;
+using UnityEngine;
 
 /// <summary>
 /// Runs the game as `dotnet run --project host` would: the host process on its own data folder,
-/// fed commands on standard input; returns what it printed (standard output, then the log).
+/// fed commands on standard input; returns what it printed (standard output, then the log). The static
+/// members start and drive the game in this process instead, as the host does (through Automation).
 /// </summary>
 public sealed class Game
 {
@@ -41,5 +45,48 @@ public sealed class Game
         Output = output.Result;
         Log = error.Result;
         return this;
+    }
+
+    // A first start shows the licence dialog over the main menu; Accept closes it a second later and starts the
+    // menu. RunAccepted and StartHere are that one start step, for the host and for this process.
+    public Game RunAccepted(params string[] commands) => Run(new[] { "wait 5", "click accept", "wait 1" }.Concat(commands).ToArray());
+
+    // In this process: a new data folder (returned) and the engine reset.
+    public static string ResetHere()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+        EngineLoop.Reset();
+        return folder;
+    }
+
+    // In this process: a fresh start (ResetHere; then what is given, before the scene runs), the Start scene to
+    // the main menu and the licence accepted.
+    public static void StartHere(Action before = null)
+    {
+        ResetHere();
+        before?.Invoke();
+        EngineLoop.Start("Start");
+        EngineLoop.Run(5);
+        Automation.Click("accept");
+        EngineLoop.Run(1);
+    }
+
+    // Turns the camera with a drag on the screen (0.3 degree a point) and walks with the stick until the
+    // character stands within the distance of the point.
+    public static void WalkTo(Character c, Vector3 point, float within)
+    {
+        for (int i = 0; i < 15; i++)
+        {
+            Vector3 d = point - c.transform.position;
+            d.y = 0;
+            if (d.magnitude < within)
+                return;
+            Automation.Drag("UIRotate", Mathf.DeltaAngle(Boot.CommonCamera.Horizontal, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg) / 0.3f, 0);
+            float far = Mathf.Min(d.magnitude - within, 30);
+            Automation.Drag("UIStick", 0, far > 4 ? 100 : 30, far > 4 ? (far - 3) / 6.7f : 0.3f);
+            EngineLoop.Run(0.5f);
+        }
     }
 }

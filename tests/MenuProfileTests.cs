@@ -66,7 +66,7 @@ public class MenuProfileTests
     [Fact]
     public void CollectGivesTheDaysRewardMovesToTheNextDayAndLocksItForADay()
     {
-        var game = new Game().Run("wait 5", "click accept", "wait 5", "screen", "click btnCollect", "click btnDaily", "screen");
+        var game = new Game().RunAccepted("wait 4", "screen", "click btnCollect", "click btnDaily", "screen");
         string[] screens = game.Output.Split("textMoney:");
         Assert.Contains("Day1Reward: 1", screens[1]);
         Assert.Contains("Day7Reward: 5", screens[1]);
@@ -92,7 +92,7 @@ public class MenuProfileTests
     [Fact]
     public void BackAndEscapeGoUpOneLevelAndEscapeFromTheMainMenuQuits()
     {
-        var game = new Game().Run("wait 5", "click btnShop", "click btnBack", "click btnUpgrade", "key Escape",
+        var game = new Game().RunAccepted("click btnShop", "click btnBack", "click btnUpgrade", "key Escape",
             "click btnDaily", "key Escape", "screen", "key Escape", "screen");
         var states = Regex.Matches(game.Log, "menuState=(\\w+)").Select(m => m.Groups[1].Value).ToList();
         states.RemoveAll(s => s == "Unknown");

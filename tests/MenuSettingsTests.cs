@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -27,10 +26,10 @@ public class MenuSettingsTests
     [Fact]
     public void SettingsSelectEachLanguageAndAreKept()
     {
-        var commands = new[] { "wait 5", "click btnSettings", "screen" }
+        var commands = new[] { "click btnSettings", "screen" }
             .Concat(Languages.SelectMany(l => new[] { "click btn" + l, "screen" }))
             .Concat(new[] { "type sliderSens 0.7", "click btnClassic", "click btnMQ", "click MusicOn", "click btnRu" });
-        var game = new Game().Run(commands.ToArray());
+        var game = new Game().RunAccepted(commands.ToArray());
         var screens = Screens(game);
         Assert.Equal(new[] { "Cn" }.Concat(Languages), screens.Select(Marked));
         Assert.Contains("[sliderSens] = 0.3", screens[0]);
@@ -56,7 +55,7 @@ public class MenuSettingsTests
     [Fact]
     public void LeaderboardShowsOwnRankAndTabsSwitch()
     {
-        var game = new Game().Run("wait 5", "type inputNick Tester", "wait 1", "click btnLeaderBoard", "wait 1", "screen",
+        var game = new Game().RunAccepted("type inputNick Tester", "wait 1", "click btnLeaderBoard", "wait 1", "screen",
             "click btnWins", "wait 1", "screen", "click btnKills", "wait 1", "screen");
         var screens = Screens(game);
         const string own = "playerName: Tester\ndelimeter: \nplayerRate: 0\nplayerPosition: 1\n";
@@ -74,7 +73,7 @@ public class MenuSettingsTests
     [Fact]
     public void AchievementsShowTheProfilesProgress()
     {
-        var game = new Game().Run("wait 5", "click btnAchievements", "screen");
+        var game = new Game().RunAccepted("click btnAchievements", "screen");
         Assert.Contains("WinsProgress: 0/1", game.Output);
         Assert.Contains("KillsProgress: 0/10", game.Output);
         Assert.Contains("RoundsProgress: 0/5", game.Output);
@@ -102,32 +101,29 @@ public class LeaderboardRankTests
         .Select(m => m.Groups[3].Value + "." + m.Groups[1].Value + "=" + m.Groups[2].Value));
 
     // Ranks 1 to 3 fill the top rows, later ranks get list rows, and the player without a value is ranked
-    // after everyone, in both tabs.
+    // after everyone, in both tabs. Bob and Dan tie in wins: the back end, not the game, orders them.
     [Fact]
     public void TopThreeThenListRowsThenOwnRank()
     {
-        string dataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N")));
-        EngineLoop.Reset();
-        PlayFabSettings.TitleId = "test";
         string[] names = { "Ann", "Bob", "Cid", "Dan" };
-        for (int i = 0; i < names.Length; i++)
+        Game.StartHere(() =>
         {
-            PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { AndroidDeviceId = names[i], CreateAccount = true }, null, null);
-            PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = names[i] }, null, null);
-            foreach (var statistic in Enumerable.Repeat("kills", 2 + i).Concat(Enumerable.Repeat("winners", i % 2)))
-                PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "UpdateStatistics", FunctionParameter = statistic }, null, null);
-        }
-        EngineLoop.Start("Start");
-        EngineLoop.Run(5);
+            PlayFabSettings.TitleId = "test";
+            for (int i = 0; i < names.Length; i++)
+            {
+                PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { AndroidDeviceId = names[i], CreateAccount = true }, null, null);
+                PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = names[i] }, null, null);
+                foreach (var statistic in Enumerable.Repeat("kills", 2 + i).Concat(Enumerable.Repeat("winners", i % 2)))
+                    PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest { FunctionName = "UpdateStatistics", FunctionParameter = statistic }, null, null);
+            }
+        });
         Automation.Click("btnLeaderBoard");
         EngineLoop.Run(1);
         string kills = Automation.Screen();
         Automation.Click("btnWins");
         string wins = Automation.Screen();
         EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
         Assert.Equal("1.Dan=5 2.Cid=4 3.Bob=3 4.Ann=2 5.Name=0", Rows(kills));
-        Assert.Equal("1.Bob=1 2.Dan=1 3.Name=0", Rows(wins));
+        Assert.Contains(Rows(wins), new[] { "1.Bob=1 2.Dan=1 3.Name=0", "1.Dan=1 2.Bob=1 3.Name=0" });
     }
 }

@@ -8,7 +8,7 @@ public class MenuShopTests
     [Fact]
     public void ShopPagesListItemsBuyAndSelectAndKeepTheChoice()
     {
-        var game = new Game().Run("wait 5", "click btnShop", "click btnSkins", "screen",
+        var game = new Game().RunAccepted("click btnShop", "click btnSkins", "screen",
             "click Criminal", "click btnBuy", "click btnSelect",
             "click btnEmodjis", "click hokey_pokey", "click btnBuy", "screen", "click btnYes", "click btnBack", "screen");
         Assert.Contains("Recruit: Recruit In use", game.Output);
@@ -28,8 +28,8 @@ public class MenuShopTests
     [Fact]
     public void MoneyPacksStarterPackAndRestorePurchases()
     {
-        var game = new Game().Run("wait 5", "click btnShop", "click btnCashShop", "screen", "click money_pack_1", "click btnBack", "click btnBack",
-            "click btnRestorePurchasing", "click accept", "wait 4", "click btnCollect", "screen");
+        var game = new Game().RunAccepted("click btnShop", "click btnCashShop", "screen", "click money_pack_1", "click btnBack", "click btnBack",
+            "click btnRestorePurchasing", "wait 3", "click btnCollect", "screen");
         Assert.Contains("[money_pack_1]\npriceView: \n", game.Output);
         Assert.Contains("RestorePurchases FAIL. Not initialized.", game.Log);
         Assert.Contains("textMoney: 1010", Last(game));
@@ -46,7 +46,7 @@ public class MenuShopTests
     [Fact]
     public void FreeCashAndRadioForAnAd()
     {
-        var game = new Game().Run("wait 5", "click adsButton", "screen", "click btnClose", "wait 2",
+        var game = new Game().RunAccepted("click adsButton", "screen", "click btnClose", "wait 2",
             "click btnBuyRadio", "click btnYes", "click btnBuyRadio", "click btnNo", "screen");
         Assert.Contains("textMoney: 300", game.Output);
         Assert.Contains("moneyText: 10\n[btnClose]", game.Output);
@@ -59,7 +59,7 @@ public class MenuShopTests
     [Fact]
     public void UpgradesCostMoneyRaiseTheLevelAndAreSaved()
     {
-        var game = new Game().Run("wait 5", "click btnShop", "click btnCashShop", "click money_pack_3", "click btnBack",
+        var game = new Game().RunAccepted("click btnShop", "click btnCashShop", "click money_pack_3", "click btnBack",
             "click btnUpgrade", "click UpgradeMelees", "click btnYes", "click vehiclesTabBtn", "click HackBaggy", "click btnYes", "screen");
         Assert.Contains("textMoney: 2100", Last(game));
         Assert.Contains("HackBaggyPrice: 1200\nperText: 10%\npercText: 40%\ntimeText: 4s", Last(game));
@@ -73,7 +73,7 @@ public class MenuShopTests
     [Fact]
     public void NotEnoughMoneyIsRefusedNoKeepsTheMoneyAndTheTopLevelEndsUpgrades()
     {
-        var game = new Game().Run("wait 5", "click btnShop", "click btnSkins", "click Soldier", "click btnBuy", "screen",
+        var game = new Game().RunAccepted("click btnShop", "click btnSkins", "click Soldier", "click btnBuy", "screen",
             "click btnClose", "click btnBack", "click btnEmodjis", "click hokey_pokey", "click btnBuy", "click btnNo", "screen");
         Assert.Contains("title: Not enough money\nmessage: You need 800 to buy Soldier", game.Output);
         Assert.Contains("textMoney: 300", Last(game));
