@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Battle_Royale;
 using Xunit;
 
-// Jobs 22 to 25 through the host: bots, the end of a match, the modes, emotes / pause / minimap.
+// Jobs 22 to 24 through the host: bots, the end of a match, the modes.
 public class BattleEndTests
 {
     // From the main menu, Play -> the mode's button; the parachute is opened when the helicopter is over the zone's
@@ -87,27 +87,5 @@ public class BattleEndTests
             Assert.DoesNotMatch("\\[Slot(?:Pistols|Automatics|Snipers)\\]|\\[btnReload\\]", zombies);
         else
             Assert.Contains("TakeDamage: damage=25", game.Log);
-    }
-
-    // Job 25: the emote button plays the emote (the battle buttons step aside) and moving ends it; the map button
-    // shows the minimap with the player; Pause and Unpause; Quit asks first, Yes leaves to the main menu.
-    [Fact]
-    public void EmotePauseAndMinimap()
-    {
-        var game = new Game().RunAccepted(Land("btnBattleGround", "click btnEmodji", "wait 1", "screen", "drag UIStick 0 100",
-            "wait 1", "screen", "click btnMap", "wait 1", "screen", "click _btnUnpause", "click btnPause", "wait 1", "screen",
-            "click btnUnpause", "wait 1", "screen", "click btnPause", "click btnQuit", "wait 1", "screen", "click btnYes", "wait 5",
-            "screen"));
-        Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
-        Assert.DoesNotContain("error:", game.Output);
-        string[] screens = game.Output.Split("textMedkits:");
-        Assert.Contains("[btnRadio]", screens[1]);
-        Assert.DoesNotContain("[btnRadio]", screens[2]);
-        Assert.Contains("[btnRadio]", screens[3]);
-        Assert.Contains("PersonIconText: You", screens[4]);
-        Assert.Contains("[btnUnpause]", screens[5]);
-        Assert.DoesNotContain("[btnUnpause]", screens[6]);
-        Assert.Contains("title: Leave the match?", screens[7]);
-        Assert.Contains("[btnPlay]", screens[7].Substring(screens[7].IndexOf("[btnYes]")));
     }
 }

@@ -3,7 +3,7 @@ using Battle_Royale;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19 to 21 after landing, driven in this process the way the host drives the game (the host's commands
+// Jobs 19 to 21 and 25 after landing, driven in this process the way the host drives the game (the host's commands
 // call Automation); the tests read the ring, crates, vehicles and characters where nothing on screen shows them.
 [Collection("InProcessGame")]
 public class BattleZoneVehicleTests
@@ -138,6 +138,49 @@ public class BattleZoneVehicleTests
         }
         Assert.Contains("percText: 80%", Automation.Screen());
         Assert.InRange(Wins(), 3040, 3280);
+        EngineLoop.Reset();
+    }
+
+    // Job 25: the emote button plays the emote (the battle buttons step aside) and moving ends it; the map button
+    // shows the minimap: the ground's edge is the map's edge, the player's icon follows the player as it walks and
+    // the ring's size the zone's radius; Pause and Unpause; Quit asks first, Yes leaves to the main menu.
+    [Fact]
+    public void EmotePauseAndMinimap()
+    {
+        Game.StartHere();
+        var c = Land(70);
+        Automation.Click("btnEmodji");
+        EngineLoop.Run(1);
+        Assert.DoesNotContain("[btnRadio]", Automation.Screen());
+        Automation.Drag("UIStick", 0, 100);
+        EngineLoop.Run(1);
+        Assert.Contains("[btnRadio]", Automation.Screen());
+
+        Automation.Click("btnMap");
+        EngineLoop.Run(1);
+        Assert.Contains("PersonIconText: You", Automation.Screen());
+        var map = Object.FindObjectsOfType<UIMiniMap>().Single(m => m.gameObject.activeInHierarchy).transform.Find("ViewPort/Content/Map");
+        float scale = ((RectTransform)map).rect.width / GameObject.Find("Ground").GetComponent<BoxCollider>().size.x;
+        var icon = (RectTransform)map.Find("PersonIcon");
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal(c.transform.position.x * scale, icon.anchoredPosition.x, 0.5);
+            Assert.Equal(c.transform.position.z * scale, icon.anchoredPosition.y, 0.5);
+            Assert.Equal(Boot.Stager.ZRadius * 2 * scale, ((RectTransform)map.Find("BattleRing")).sizeDelta.x, 0.5);
+            Automation.Drag("UIStick", 0, 100, 2);
+        }
+        Automation.Click("_btnUnpause");
+
+        Automation.Click("btnPause");
+        Assert.Contains("[btnUnpause]", Automation.Screen());
+        Automation.Click("btnUnpause");
+        Assert.DoesNotContain("[btnUnpause]", Automation.Screen());
+        Automation.Click("btnPause");
+        Automation.Click("btnQuit");
+        Assert.Contains("title: Leave the match?", Automation.Screen());
+        Automation.Click("btnYes");
+        EngineLoop.Run(5);
+        Assert.Contains("[btnPlay]", Automation.Screen());
         EngineLoop.Reset();
     }
 }

@@ -48,8 +48,17 @@ public sealed class Game
     }
 
     // A first start shows the licence dialog over the main menu; Accept closes it a second later and starts the
-    // menu. RunAccepted and StartHere are that one start step, for the host and for this process.
-    public Game RunAccepted(params string[] commands) => Run(new[] { "wait 5", "click accept", "wait 1" }.Concat(commands).ToArray());
+    // menu. The first start's language is Chinese; the tests read English texts, chosen in the settings.
+    // RunAccepted and StartHere are that one start step, for the host and for this process.
+    public Game RunAccepted(params string[] commands) =>
+        Run(new[] { "wait 5", "click accept", "wait 1", "click btnSettings", "click btnEn", "key Escape" }.Concat(commands).ToArray());
+
+    // The text of a key in a language: its column of the game's localization table.
+    public static string Text(string key, string language)
+    {
+        var rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "localization.txt")).Select(l => l.Split('\t')).ToArray();
+        return rows.First(r => r[0] == key)[Array.IndexOf(rows[0], language)];
+    }
 
     // In this process: a new data folder (returned) and the engine reset.
     public static string ResetHere()
@@ -71,6 +80,9 @@ public sealed class Game
         EngineLoop.Run(5);
         Automation.Click("accept");
         EngineLoop.Run(1);
+        Automation.Click("btnSettings");
+        Automation.Click("btnEn");
+        Automation.Key(KeyCode.Escape);
     }
 
     // Turns the camera with a drag on the screen (0.3 degree a point) and walks with the stick until the

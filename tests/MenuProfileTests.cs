@@ -43,7 +43,8 @@ public class MenuProfileTests
     public void LicenceIsAskedUntilAcceptedThenDailyRewardOrStarterPackOfferFollows()
     {
         var game = new Game().Run("wait 5", "screen");
-        Assert.Contains("mainText: Please accept the license agreement to play", game.Output);
+        // A first start is in Chinese.
+        Assert.Contains("mainText: " + Game.Text("license_consent", "ChineseCN"), game.Output);
         Assert.DoesNotContain("[btnCollect]", game.Output);
 
         game.Run("wait 5", "screen", "click accept", "wait 5", "screen", "click btnCollect");
@@ -57,7 +58,7 @@ public class MenuProfileTests
         screens = game.Output.Split("textMoney:");
         Assert.DoesNotContain("[accept]", screens[1]);
         Assert.DoesNotContain("[btnCollect]", screens[1]);
-        Assert.Contains("specialOfferMessage: Starter pack Save 50%!", screens[1]);
+        Assert.Contains("specialOfferMessage: " + Game.Text("specialOffer", "ChineseCN") + " " + Game.Text("benefit", "ChineseCN"), screens[1]);
         Assert.Contains("[buySpecialOffer]", screens[1]);
         Assert.DoesNotContain("[skipSpecialOffer]", screens[2]);
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);

@@ -16,6 +16,10 @@ public class MenuSettingsTests
 {
     private static readonly string[] Languages = { "En", "Ru", "Sp", "SpLat", "Pt", "PtBr", "Fr", "De", "Ja", "Kr", "Cn", "Cnt" };
 
+    // The localization table's column of each of those languages.
+    private static readonly string[] Columns = { "English", "Russian", "SpanishUA", "SpanishLAT", "PortugueseEU", "PortugueseBR",
+        "French", "German", "Japanese", "Korean", "ChineseCN", "ChineseTW" };
+
     // Each screen printed starts with the money bar.
     private static string[] Screens(Game game) => game.Output.Split("textMoney:").Skip(1).ToArray();
 
@@ -31,7 +35,11 @@ public class MenuSettingsTests
             .Concat(new[] { "type sliderSens 0.7", "click btnClassic", "click btnMQ", "click MusicOn", "click btnRu" });
         var game = new Game().RunAccepted(commands.ToArray());
         var screens = Screens(game);
-        Assert.Equal(new[] { "Cn" }.Concat(Languages), screens.Select(Marked));
+        Assert.Equal(new[] { "En" }.Concat(Languages), screens.Select(Marked));
+        // Each button shows the screen in its own language: that language's text, no longer the English one.
+        var seen = screens.Skip(1).Select(screen => Regex.Match(screen, "labelSensitivity: .*").Value).ToArray();
+        Assert.Equal(Columns.Select(l => "labelSensitivity: " + Game.Text("labelSensitivity", l)), seen);
+        Assert.All(seen.Skip(1), text => Assert.NotEqual(seen[0], text));
         Assert.Contains("[sliderSens] = 0.3", screens[0]);
         Assert.Contains("iconNew: ✓", screens[0]);
         Assert.Contains("iconHQ: ✓", screens[0]);
