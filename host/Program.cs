@@ -1,5 +1,5 @@
 // The start: the player. Loads the Start scene, then reads one command a line from standard input until
-// `quit`, end of input or Application.Quit (commands: see DESIGN.md "The start"; mechanics: Automation).
+// `quit`, end of input or Application.Quit (commands: see README.md "Start the game"; mechanics: Automation).
 using System;
 using System.Globalization;
 using UnityEngine;

@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): no ad network here; a placement is ready unless an
-// ad is showing, and a shown ad reports ShowResult.Finished on a later frame (see DESIGN.md).
+// ad is showing, and a shown ad reports ShowResult.Finished on a later frame (see README.md).
 using System;
 
 namespace UnityEngine.Advertisements

@@ -1,5 +1,5 @@
 // Stand-in for Unity Analytics (UnityEngine.Analytics.Analytics): no analytics server; custom events are
-// recorded in memory, and FlushEvents marks them sent (see DESIGN.md).
+// recorded in memory, and FlushEvents marks them sent (see README.md).
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics

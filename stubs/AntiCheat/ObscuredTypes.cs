@@ -1,6 +1,6 @@
 // Stand-in for CodeStage Anti-Cheat's ObscuredInt / ObscuredBool (CodeStage.AntiCheat.ObscuredTypes): the value
 // is kept XOR-ed with a random per-value key, converts implicitly to and from int / bool, and is serializable;
-// JSON holds the plain value (see DESIGN.md).
+// JSON holds the plain value (see README.md).
 using System;
 using Newtonsoft.Json;
 

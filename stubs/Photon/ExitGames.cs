@@ -1,4 +1,4 @@
-// Stand-in for Photon's ExitGames.Client.Photon types (Hashtable, OperationResponse; see DESIGN.md).
+// Stand-in for Photon's ExitGames.Client.Photon types (Hashtable, OperationResponse; see README.md).
 using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon

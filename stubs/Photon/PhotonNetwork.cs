@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN 1's PhotonNetwork and its networkingPeer: a plain local server with one local
 // player, who is the master client of local rooms; results and callbacks arrive on a later frame
-// (see DESIGN.md).
+// (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;

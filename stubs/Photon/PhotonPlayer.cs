@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN 1's players and rooms (PhotonPlayer, RoomInfo, Room, RoomOptions, TypedLobby,
-// DisconnectCause): one local player, local rooms (see DESIGN.md).
+// DisconnectCause): one local player, local rooms (see README.md).
 using ExitGames.Client.Photon;
 
 public class PhotonPlayer

@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN 1's PhotonView and its RPC types (PhotonView, PunRPC, PhotonTargets,
 // PhotonMessageInfo, PhotonStream): views registered by id; RPCs run here for targets that include
-// this client (see DESIGN.md).
+// this client (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;

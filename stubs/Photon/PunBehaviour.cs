@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN 1's behaviour bases and interfaces (Photon.MonoBehaviour, Photon.PunBehaviour,
-// IPunCallbacks, IPunObservable, IPunPrefabPool; see DESIGN.md).
+// IPunCallbacks, IPunObservable, IPunPrefabPool; see README.md).
 using UnityEngine;
 
 public interface IPunCallbacks

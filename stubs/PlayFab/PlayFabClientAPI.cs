@@ -1,6 +1,6 @@
 // Stand-in for the PlayFab client SDK (PlayFabClientAPI, PlayFabSettings, PlayFabError): a plain sign-in service
 // and back end kept in memory (accounts by device, display names, user data, statistics, leaderboards);
-// answers arrive on a later frame, as from a real request (see DESIGN.md).
+// answers arrive on a later frame, as from a real request (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that answers unpaid. Initialization fails with
 // PurchasingUnavailable on a later frame; only a test's own StoreStandIn.Available = true lets it initialize,
-// with the configured products and no prices. Nothing is ever purchased (see DESIGN.md).
+// with the configured products and no prices. Nothing is ever purchased (see README.md).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Social and UnityEngine.SocialPlatforms (ILocalUser, IAchievement): no
-// social platform here, so sign-in fails (calls back false on a later frame) (see DESIGN.md).
+// social platform here, so sign-in fails (calls back false on a later frame) (see README.md).
 using System;
 using UnityEngine.SocialPlatforms;
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.AI.NavMesh and NavMeshAgent (plain: an enabled agent is on the mesh and walks
-// straight to its destination; see DESIGN.md "NavMesh").
+// straight to its destination; see README.md "Stand-ins").
 using System;
 
 namespace UnityEngine.AI

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Animator (a parameter store; the data's "events" send animation-event
-// methods after a trigger, see DESIGN.md "Animator"). Nothing is animated.
+// methods after a trigger, see README.md "Data files"). Nothing is animated.
 using System;
 using System.Collections.Generic;
 using System.Linq;

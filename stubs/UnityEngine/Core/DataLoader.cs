@@ -1,5 +1,5 @@
 // Stand-in for Unity's scene/prefab/asset deserialization: builds objects from the JSON data files
-// (DESIGN.md "Data format").
+// (README.md "Data files").
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.GameObject (components, activation, messages; see DESIGN.md).
+// Stand-in for Unity's UnityEngine.GameObject (components, activation, messages; see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialization rules: which fields are serialized, copying them (Instantiate)
-// and blank placeholders for serialized fields left null (see DESIGN.md "Serialized fields").
+// and blank placeholders for serialized fields left null (see README.md "Data files").
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider and MeshCollider
-// (plain shapes: oriented boxes, spheres, capsules; see DESIGN.md "Physics").
+// (plain shapes: oriented boxes, spheres, capsules; see README.md "Stand-ins").
 using System;
 
 namespace UnityEngine

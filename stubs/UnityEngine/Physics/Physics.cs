@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Physics, RaycastHit, Collision, ContactPoint and QueryTriggerInteraction
-// (plain queries, bodies and trigger/collision messages; see DESIGN.md "Physics").
+// (plain queries, bodies and trigger/collision messages; see README.md "Stand-ins").
 using System;
 using System.Collections.Generic;
 using System.Linq;

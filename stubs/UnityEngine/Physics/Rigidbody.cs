@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Rigidbody and RigidbodyConstraints (plain physics body; see DESIGN.md).
+// Stand-in for Unity's UnityEngine.Rigidbody and RigidbodyConstraints (plain physics body; see README.md).
 using System;
 
 namespace UnityEngine

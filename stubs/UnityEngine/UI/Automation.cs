@@ -1,5 +1,5 @@
 // Stand-in for the player's finger and keyboard: the host mechanics that list the screen and send pointer
-// events and key presses (see DESIGN.md "The start").
+// events and key presses (see README.md "Start the game").
 using System;
 using System.Globalization;
 using System.Linq;
