@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AudioSource and AudioClip (keeps what plays; no sound is made).
+// Stand-in for Unity's UnityEngine.AudioSource and AudioClip (no sound is made).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -9,14 +9,16 @@ namespace UnityEngine
     {
         public AudioClip clip;
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+        }
 
         public void PlayOneShot(AudioClip oneShot)
         {
         }
 
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
     }
 }

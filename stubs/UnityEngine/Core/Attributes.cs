@@ -48,11 +48,6 @@ namespace UnityEngine
         {
             Types = new[] { type };
         }
-
-        public RequireComponent(Type type, Type type2)
-        {
-            Types = new[] { type, type2 };
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

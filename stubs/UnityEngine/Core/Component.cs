@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour, MonoBehaviour, ScriptableObject and TextAsset.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -29,8 +28,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
         public void GetComponentsInChildren<T>(List<T> results) => go.GetComponentsInChildren(results);
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => go.GetComponentsInChildren(includeInactive, results);
 
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }

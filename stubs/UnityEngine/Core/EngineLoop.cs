@@ -224,8 +224,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress { get; internal set; }
     }
 
     public abstract class CustomYieldInstruction : IEnumerator

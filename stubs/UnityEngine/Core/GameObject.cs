@@ -41,14 +41,6 @@ namespace UnityEngine
             EndBuild();
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         public Transform transform => (Transform)components[0];
 
         public GameObject gameObject => this;

@@ -141,8 +141,6 @@ namespace UnityEngine
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
         public Vector3 TransformPoint(Vector3 p)
         {
             var q = localRot * Vector3.Scale(localScl, p) + localPos;

@@ -129,7 +129,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(HttpMethod.Post, uri, new FormUrlEncodedContent(formData.Fields));
 
         public DownloadHandler downloadHandler { get; set; }
-        public long responseCode => isDone ? _job.Code : 0;
         public bool isDone => _operation != null && _operation.isDone;
 
         public string error => !isDone ? null : _job.Failure ?? (_job.Code >= 400 ? $"HTTP/1.1 {_job.Code} {_job.Reason}" : null);
@@ -146,7 +145,6 @@ namespace UnityEngine.Networking
             {
                 if (downloadHandler != null) downloadHandler.data = job.Data ?? Array.Empty<byte>();
                 Thread.MemoryBarrier();
-                op.progress = 1f;
                 op.isDone = true;
             });
             return op;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider and MeshCollider
+// Stand-in for Unity's Collider, BoxCollider, SphereCollider and CapsuleCollider
 // (plain shapes: oriented boxes, spheres, capsules; see README.md "Stand-ins").
 using System;
 
@@ -158,11 +158,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
 
         internal override Obb Box => new Obb(transform, center, size);
-    }
-
-    // Counts as its box: a unit box scaled by the transform.
-    public class MeshCollider : Collider
-    {
     }
 
     public class SphereCollider : Collider

@@ -6,12 +6,7 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
         FreezeRotationX = 16,
-        FreezeRotationY = 32,
         FreezeRotationZ = 64
     }
 
@@ -46,13 +41,6 @@ namespace UnityEngine
                     v += Physics.gravity * dt;
                 }
                 v *= 1f / (1f + drag * dt);
-                for (int i = 0; i < 3; i++)
-                {
-                    if ((constraints & (RigidbodyConstraints)(2 << i)) != 0)
-                    {
-                        v[i] = 0f;
-                    }
-                }
                 velocity = v;
                 angularVelocity *= 1f / (1f + angularDrag * dt);
                 transform.position += v * dt;

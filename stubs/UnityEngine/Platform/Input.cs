@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
-        public static bool GetKey(KeyCode key) => _down.Contains(key);
 
         // Stand-in extra: the key goes down during the next frame and up during the frame after.
         public static void PressKey(KeyCode key) => _pressed.Add(key);

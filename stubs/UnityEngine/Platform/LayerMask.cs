@@ -18,19 +18,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(ProjectSettings.Layers, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? ProjectSettings.Layers[layer] ?? "" : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            var mask = 0;
-            foreach (var name in layerNames)
-            {
-                var layer = NameToLayer(name);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 
     internal class LayerMaskConverter : JsonConverter<LayerMask>

@@ -1,7 +1,6 @@
-// Stand-in for Unity's player/tag/layer settings: read from <AppContext.BaseDirectory>/ProjectSettings.json.
-// Shape: { "version": "1.0.0", "layers": { "<name>": <index 0..31>, ... }, "tags": [ "<tag>", ... ] }.
+// Stand-in for Unity's player and layer settings: read from <AppContext.BaseDirectory>/ProjectSettings.json.
+// Shape: { "version": "1.0.0", "layers": { "<name>": <index 0..31>, ... } }.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -11,11 +10,9 @@ namespace UnityEngine
     {
         static string _version;
         static string[] _layers;
-        static List<string> _tags;
 
         internal static string Version { get { Load(); return _version; } }
         internal static string[] Layers { get { Load(); return _layers; } }
-        internal static List<string> Tags { get { Load(); return _tags; } }
 
         static void Load()
         {
@@ -27,7 +24,6 @@ namespace UnityEngine
             layers[0] = "Default";
             if (json["layers"] is JObject l)
                 foreach (var p in l.Properties()) layers[(int)p.Value] = p.Name;
-            _tags = json["tags"]?.ToObject<List<string>>() ?? new List<string> { "Untagged", "MainCamera" };
             _layers = layers;
         }
     }

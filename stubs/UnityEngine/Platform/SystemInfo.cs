@@ -7,16 +7,11 @@ namespace UnityEngine
 {
     public enum DeviceType
     {
-        Unknown,
-        Handheld,
-        Console,
         Desktop
     }
 
     public enum NPOTSupport
     {
-        None,
-        Restricted,
         Full
     }
 
