@@ -1,16 +1,11 @@
 // Stand-in for the effect-asset classes ForceField (shield impacts) and WFX_Demo_New (the War FX demo spawner).
-using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Keeps the impacts of the last second (point and normal); nothing is drawn.</summary>
+/// <summary>An impact would only be seen as a ripple on the drawn shield, so nothing is kept.</summary>
 public class ForceField : MonoBehaviour
 {
-    private readonly List<(Vector3 point, Vector3 normal, float time)> impacts = new List<(Vector3, Vector3, float)>();
-
     public void AddImpact(Vector3 hitPoint, Vector3 hitNormal)
     {
-        impacts.RemoveAll(i => Time.time - i.time > 1f);
-        impacts.Add((hitPoint, hitNormal, Time.time));
     }
 }
 

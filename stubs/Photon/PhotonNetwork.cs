@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public class NetworkingPeer
 {
@@ -248,7 +247,7 @@ public static class PhotonNetwork
             go.SetActive(true);
         }
         instantiated.Add(go);
-        Send(go, "OnPhotonInstantiate", new object[] { new PhotonMessageInfo(player, time, go.GetComponent<PhotonView>()) });
+        Send(go, "OnPhotonInstantiate", new object[] { new PhotonMessageInfo() });
         return go;
     }
 

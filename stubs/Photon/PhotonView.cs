@@ -14,24 +14,11 @@ public class PunRPC : Attribute
 
 public enum PhotonTargets
 {
-    All,
-    Others,
-    MasterClient,
     AllBufferedViaServer
 }
 
 public struct PhotonMessageInfo
 {
-    public readonly PhotonPlayer sender;
-    public readonly double timestamp;
-    public readonly PhotonView photonView;
-
-    public PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view)
-    {
-        this.sender = sender;
-        this.timestamp = timestamp;
-        photonView = view;
-    }
 }
 
 public class PhotonStream
@@ -122,20 +109,10 @@ public class PhotonView : MonoBehaviour
         PhotonNetwork.Later(() => PhotonNetwork.Broadcast("OnOwnershipTransfered", (object)new object[] { this, PhotonNetwork.player, old }));
     }
 
+    /// <summary>The one target the game uses, AllBufferedViaServer, runs the RPC here on a later frame.</summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others)
-        {
-            return;
-        }
-        if (target == PhotonTargets.AllBufferedViaServer)
-        {
-            PhotonNetwork.Later(() => ExecuteRpc(methodName, parameters));
-        }
-        else
-        {
-            ExecuteRpc(methodName, parameters);
-        }
+        PhotonNetwork.Later(() => ExecuteRpc(methodName, parameters));
     }
 
     private void ExecuteRpc(string methodName, object[] parameters)
@@ -145,7 +122,7 @@ public class PhotonView : MonoBehaviour
             return;
         }
         parameters ??= new object[0];
-        var withInfo = parameters.Append(new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this)).ToArray();
+        var withInfo = parameters.Append(new PhotonMessageInfo()).ToArray();
         var found = false;
         foreach (var behaviour in GetComponents<MonoBehaviour>())
         {

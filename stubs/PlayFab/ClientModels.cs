@@ -32,7 +32,6 @@ namespace PlayFab.ClientModels
 
     public class UpdateUserTitleDisplayNameResult
     {
-        public string DisplayName;
     }
 
     public class UpdateUserDataRequest
@@ -67,7 +66,6 @@ namespace PlayFab.ClientModels
 
     public class ExecuteCloudScriptResult
     {
-        public string FunctionName;
     }
 
     public class StatisticUpdate

@@ -105,7 +105,7 @@ namespace PlayFab
                     throw new Refused("Name not available");
                 }
                 session.DisplayName = name;
-                return new UpdateUserTitleDisplayNameResult { DisplayName = name };
+                return new UpdateUserTitleDisplayNameResult();
             }, resultCallback, errorCallback);
         }
 
@@ -147,7 +147,7 @@ namespace PlayFab
                     throw new Refused("UpdateStatistics expects a statistic name");
                 }
                 session.Stats[statistic] = session.Stats.GetValueOrDefault(statistic) + 1;
-                return new ExecuteCloudScriptResult { FunctionName = request.FunctionName };
+                return new ExecuteCloudScriptResult();
             }, resultCallback, errorCallback);
         }
 

@@ -29,7 +29,6 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable
     }
 
     public enum PurchaseProcessingResult
