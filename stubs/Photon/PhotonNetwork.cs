@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN 1's PhotonNetwork and its networkingPeer: a plain local server with one local
 // player, who is the master client of local rooms; results and callbacks arrive on a later frame
-// (see DESIGN.md).
+// (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using ExitGames.Client.Photon;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public class NetworkingPeer
 {
@@ -248,7 +247,7 @@ public static class PhotonNetwork
             go.SetActive(true);
         }
         instantiated.Add(go);
-        Send(go, "OnPhotonInstantiate", new object[] { new PhotonMessageInfo(player, time, go.GetComponent<PhotonView>()) });
+        Send(go, "OnPhotonInstantiate", new object[] { new PhotonMessageInfo() });
         return go;
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the PlayFab client SDK (PlayFabClientAPI, PlayFabSettings, PlayFabError): a plain sign-in service
 // and back end kept in memory (accounts by device, display names, user data, statistics, leaderboards);
-// answers arrive on a later frame, as from a real request (see DESIGN.md).
+// answers arrive on a later frame, as from a real request (see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +105,7 @@ namespace PlayFab
                     throw new Refused("Name not available");
                 }
                 session.DisplayName = name;
-                return new UpdateUserTitleDisplayNameResult { DisplayName = name };
+                return new UpdateUserTitleDisplayNameResult();
             }, resultCallback, errorCallback);
         }
 
@@ -147,7 +147,7 @@ namespace PlayFab
                     throw new Refused("UpdateStatistics expects a statistic name");
                 }
                 session.Stats[statistic] = session.Stats.GetValueOrDefault(statistic) + 1;
-                return new ExecuteCloudScriptResult { FunctionName = request.FunctionName };
+                return new ExecuteCloudScriptResult();
             }, resultCallback, errorCallback);
         }
 

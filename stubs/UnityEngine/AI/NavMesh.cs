@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.AI.NavMesh and NavMeshAgent (plain: the mesh is the top of the Ground layer; an
-// enabled agent stands on it and walks straight to its destination; see DESIGN.md "NavMesh").
+// enabled agent stands on it and walks straight to its destination; see README.md "Stand-ins").
 using System;
 
 namespace UnityEngine.AI

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.GameObject (components, activation, messages; see DESIGN.md).
+// Stand-in for Unity's UnityEngine.GameObject (components, activation, messages; see README.md).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,14 +39,6 @@ namespace UnityEngine
             BeginBuild();
             AddComponentInternal(typeof(Transform), false, false);
             EndBuild();
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         public Transform transform => (Transform)components[0];
