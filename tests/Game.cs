@@ -53,12 +53,12 @@ public sealed class Game
     public Game RunAccepted(params string[] commands) =>
         Run(new[] { "wait 5", "click accept", "wait 1", "click btnSettings", "click btnEn", "key Escape" }.Concat(commands).ToArray());
 
-    // The text of a key in a language: its column of the game's localization table.
-    public static string Text(string key, string language)
-    {
-        var rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "localization.txt")).Select(l => l.Split('\t')).ToArray();
-        return rows.First(r => r[0] == key)[Array.IndexOf(rows[0], language)];
-    }
+    // The game's localization table, read once: a row a key, a column a language (the first row names them).
+    private static readonly string[][] Table =
+        File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "localization.txt")).Select(l => l.Split('\t')).ToArray();
+
+    // The text of a key in a language: its column of the table.
+    public static string Text(string key, string language) => Table.First(r => r[0] == key)[Array.IndexOf(Table[0], language)];
 
     // In this process: a new data folder (returned) and the engine reset.
     public static string ResetHere()
