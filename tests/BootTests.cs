@@ -1,6 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
+using Battle_Royale;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
 using Xunit;
 
+[Collection("InProcessGame")]
 public class BootTests
 {
     [Fact]
@@ -23,5 +29,27 @@ public class BootTests
         Assert.Contains("Profile Loaded", game.Log);
         Assert.DoesNotContain("Creating New Profile", game.Log);
         Assert.Contains("[inputNick] = 匿名新兵", game.Output);
+    }
+
+    // The profile kept in the cloud loads whole when its lists are shorter than the game's (stored before slots
+    // were added): the entries it has are taken, and the load goes on to save the profile back.
+    [Fact]
+    public void CloudProfileWithShorterListsLoads()
+    {
+        Game.StartHere();
+        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string>
+            { { "UpgradeSlots", "2" }, { "Achievements", "4" }, { "UpgradeSlotsVehicles", "3" } } }, null, null);
+        EngineLoop.Run(0.1f);
+        Boot.PlayFabClient.GetUserData();
+        EngineLoop.Run(1);
+        Dictionary<string, UserDataRecord> cloud = null;
+        PlayFabClientAPI.GetUserData(new GetUserDataRequest(), r => cloud = r.Data, null);
+        EngineLoop.Run(0.1f);
+        var profile = Boot.Data.Profile;
+        EngineLoop.Reset();
+        Assert.Equal(new[] { 2, 0, 0, 0, 0 }, profile.slotsUpgrade);
+        Assert.Equal(new[] { 4, 0, 0 }, profile.achievements);
+        Assert.Equal(new[] { 3, 0, 0, 0 }, profile.slotsVehiclesUpgrade);
+        Assert.Equal("4,0,0", cloud["Achievements"].Value);
     }
 }

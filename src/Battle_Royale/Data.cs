@@ -324,7 +324,7 @@ namespace Battle_Royale
 				
 					string[] upgrades = item.Value.Value.Split(',');
 
-					for (int k = 0; k < Profile.slotsUpgrade.Count; k++)
+					for (int k = 0; k < Profile.slotsUpgrade.Count && k < upgrades.Length; k++)
 					{
 						if (upgrades[k] == null || upgrades[k] == string.Empty)
 							upgrades[k] = "0";
@@ -342,7 +342,7 @@ namespace Battle_Royale
 				
 					string[] upgrades = item.Value.Value.Split(',');
 
-					for (int k = 0; k < Profile.achievements.Count; k++)
+					for (int k = 0; k < Profile.achievements.Count && k < upgrades.Length; k++)
 					{
 						if (upgrades[k] == null || upgrades[k] == string.Empty)
 							upgrades[k] = "0";
@@ -360,7 +360,7 @@ namespace Battle_Royale
 				
 					string[] upgrades = item.Value.Value.Split(',');
 
-					for (int k = 0; k < Profile.slotsVehiclesUpgrade.Count; k++)
+					for (int k = 0; k < Profile.slotsVehiclesUpgrade.Count && k < upgrades.Length; k++)
 					{
 						if (upgrades[k] == null || upgrades[k] == string.Empty)
 							upgrades[k] = "0";
