@@ -89,6 +89,9 @@ namespace Battle_Royale
 
 		public void Go(bool checkVersion)
 		{
+			// The retry after a failed connection signs in again; a successful sign-in starts the game.
+			if (checkVersion)
+				Boot.PlayFabClient.LoginPlayFab();
 			if (!checkVersion)
 			{
 				analytics.Init();

@@ -53,7 +53,7 @@ namespace Battle_Royale
 
             Debug.Log("[*&^%$#@!] Start LoginPlayFab ******************\n");
             
-            PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest() { AndroidDeviceId = android_id, CreateAccount = true }, OnLoginSuccess, OnLoginFailure);
+            PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest() { AndroidDeviceId = android_id, CreateAccount = true }, OnLoginSuccess, OnLoginFailure_0);
         }
 
 		private void RegisterForPush()
