@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -227,6 +228,14 @@ public class LibraryTests
         Assert.Equal(1, changed);
         Assert.False(PlayerPrefs.HasKey("other"));
         Assert.Equal("0.3", PlayerPrefs.GetString("sensitivity"));
+        // A device whose culture has a comma decimal reads and writes the values with a dot all the same.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        float sensitivity = settings.Sensitivity.Float;
+        settings.Sensitivity.SetFloat(0.7f);
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(0.3f, sensitivity);
+        Assert.Equal("0.7", PlayerPrefs.GetString("sensitivity"));
         // An unparsable value reads as 0: "1.0" is no int.
         Assert.Equal(0, settings.SoundVolume.Int);
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Battle_Royale
@@ -43,8 +44,8 @@ namespace Battle_Royale
         public SettingVar(string name, float value)
         {
             Name = name;
-            // Culture-dependent formatting; a comma decimal may not parse back.
-            def = value.ToString();
+            // Written and read with a dot decimal whatever the device's culture, like the string defaults.
+            def = value.ToString(CultureInfo.InvariantCulture);
 
             this.val = PlayerPrefs.GetString(Name, def);
         }
@@ -91,7 +92,7 @@ namespace Battle_Royale
             get
             {
                 float fVal = 0f;
-                if (float.TryParse(val, out fVal))
+                if (float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out fVal))
                 {
                     return fVal;
                 }
@@ -132,7 +133,7 @@ namespace Battle_Royale
 
         public void SetFloat(float _val)
         {
-            val = _val.ToString();
+            val = _val.ToString(CultureInfo.InvariantCulture);
             PlayerPrefs.SetString(Name, val);
             OnChanged();
         }
