@@ -1,3 +1,4 @@
+using Battle_Royale;
 using Xunit;
 
 public class MenuShopTests
@@ -54,6 +55,10 @@ public class MenuShopTests
         Assert.Contains("radioCount: 4", Last(game));
         Assert.Contains("[btnPlay]", Last(game));
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
+        // Without an ad provider (this platform) a rewarded ad counts as watched, and only as that.
+        int cancelled = 0;
+        new EmptyAds().ShowRewarded(() => { }, () => cancelled++);
+        Assert.Equal(0, cancelled);
     }
 
     [Fact]

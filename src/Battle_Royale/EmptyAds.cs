@@ -17,12 +17,11 @@ namespace Battle_Royale
         }
 
         /// <summary>
-        /// Invokes complete and then cancel, so a caller receives both outcomes for one request.
+        /// Invokes complete at once: with no ad to show, the request counts as watched.
         /// </summary>
         public void ShowRewarded(Action complete, Action cancel)
         {
             complete?.Invoke();
-            cancel?.Invoke();
         }
 
         /// <summary>
