@@ -92,6 +92,7 @@ public class HttpConnection
         {
             successCallback(www.downloadHandler);
         }
+        www.Dispose();
     }
 
     private IEnumerator SendGetCycle(string link, string header, string headerValue,
@@ -115,6 +116,7 @@ public class HttpConnection
         {
             successCallback(www.downloadHandler);
         }
+        www.Dispose();
     }
 
     #region Public

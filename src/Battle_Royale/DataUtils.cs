@@ -22,7 +22,11 @@ namespace Battle_Royale
                 {
                     case ItemType.Weapon:
                         if (string.IsNullOrEmpty(item.weapon))
-                            return new int[0];
+                        {
+                            // No weapon index: the parser skips this item only.
+                            result[i * 3 + 2] = -1;
+                            break;
+                        }
 
                         int weaponIndex = Boot.Data.Weapons.WeaponIndex(item.weapon);
                         if (weaponIndex == -1)

@@ -255,8 +255,8 @@ namespace Battle_Royale
 
         private IEnumerator Save()
         {
-            if (!saveProc)
-                yield return null;
+            if (saveProc)
+                yield break;
 
             saveProc = true;
             yield return new WaitForSeconds(1.0f);

@@ -33,8 +33,10 @@ namespace Battle_Royale
 				return;
 			}
 			Debug.Log("!!!!!!! Showing");
-			Advertisement.Show("video");
-			callback();
+			Advertisement.Show("video", new UnityEngine.Advertisements.ShowOptions
+			{
+				resultCallback = result => callback()
+			});
 		}
 
 		public void ShowRewarded(Action complete, Action cancel)
