@@ -16,9 +16,12 @@ namespace Battle_Royale
 
         public void ShowNoSkip(Action callback)
         {
-            if (Advertisement.IsReady("video"))
-                Advertisement.Show("video");
-            callback?.Invoke();
+            if (!Advertisement.IsReady("video"))
+            {
+                callback?.Invoke();
+                return;
+            }
+            Advertisement.Show("video", new ShowOptions { resultCallback = result => callback?.Invoke() });
         }
 
         public void ShowRewarded(Action complete, Action cancel)
