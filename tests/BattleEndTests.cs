@@ -32,8 +32,9 @@ public class BattleEndTests
     // Job 23: a first match ends in defeat (the parachute opened early, far out: the zone kills the player): the
     // defeat screen shows killer, place, reward and kills; Leave goes back to the main menu with the reward added.
     // The second match is won (landed in the middle, every bot dies fighting or in the zone): the victory screen
-    // with its reward and the double-for-an-ad button; Leave; the achievements count the win and both rounds; the
-    // second counted game asks for the rate-us dialog.
+    // with its reward and the double-for-an-ad button, which doubles only when the device's video reports success
+    // (none does here); Leave; the achievements count the win and both rounds; the second counted game shows the
+    // rate-us dialog.
     [Fact]
     public void DefeatThenVictoryRewardsAndRateUs()
     {
@@ -54,16 +55,15 @@ public class BattleEndTests
         Assert.Contains("TextTitle: Winner winner!", game.Output);
         Assert.Contains("[btnDouble]", game.Output);
         int[] reward = Numbers(game.Output, "textReward: (\\d+)");
-        Assert.Equal(2 * reward[^2], reward[^1]);
+        Assert.Equal(reward[^2], reward[^1]);
         Assert.Contains("textMoney: " + (money + reward[^1]) + "\n", game.Output);
         Assert.Contains("WinsProgress: 1/", game.Output);
         Assert.Contains("RoundsProgress: 2/", game.Output);
-        // The second counted game with the character alive tried the rate-us dialog (the flag is cleared so it is
-        // tried once), but its code never sets canShowRate, so the dialog stays hidden.
+        // The second counted game with the character alive shows the rate-us dialog (the flag is cleared: once).
         string prefs = File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.json"));
         Assert.Matches("\"COUNT_PLAY\": 2\\b", prefs);
         Assert.Matches("\"IS_SHOW_RATEUS\": 0\\b", prefs);
-        Assert.DoesNotContain("Rate us", game.Output);
+        Assert.Contains("title: Rate us\nmessage: Do you like the game? Rate us!", game.Output);
     }
 
     // Job 24: Squad splits the players into two sides, shown as ally and enemy counts; Zombies loads its map from

@@ -14,6 +14,9 @@ public sealed class Game
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N"));
 
+    // The time zone of the host runs (the TZ variable), when set.
+    public string Zone;
+
     public string Output { get; private set; }
     public string Log { get; private set; }
 
@@ -33,6 +36,8 @@ public sealed class Game
         // The game's crash report (LogRouter) names an outside host: web requests go to this machine.
         info.Environment["http_proxy"] = "http://127.0.0.1:9";
         info.Environment["no_proxy"] = "127.0.0.1,localhost";
+        if (Zone != null)
+            info.Environment["TZ"] = Zone;
         using var process = Process.Start(info);
         var error = process.StandardError.ReadToEndAsync();
         var output = process.StandardOutput.ReadToEndAsync();

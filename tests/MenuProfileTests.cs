@@ -64,10 +64,11 @@ public class MenuProfileTests
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
     }
 
+    // West of UTC: the unlock time is a Unix second, the device's zone does not move it.
     [Fact]
     public void CollectGivesTheDaysRewardMovesToTheNextDayAndLocksItForADay()
     {
-        var game = new Game().RunAccepted("wait 4", "screen", "click btnCollect", "click btnDaily", "screen");
+        var game = new Game { Zone = "America/New_York" }.RunAccepted("wait 4", "screen", "click btnCollect", "click btnDaily", "screen");
         string[] screens = game.Output.Split("textMoney:");
         Assert.Contains("Day1Reward: 1", screens[1]);
         Assert.Contains("Day7Reward: 5", screens[1]);
@@ -77,11 +78,11 @@ public class MenuProfileTests
         Assert.DoesNotContain("[btnCollect]", screens[2]);
         string daily = Profile(game).daily;
         Assert.Contains("\"day\":1", daily);
-        double now = (DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+        double now = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         Assert.InRange(double.Parse(Regex.Match(daily, "\"time\":\"([^\"]+)\"").Groups[1].Value) - now, 86400 - 60, 86400);
 
-        // The unlock has passed: day 2 gives money; after the seventh day the calendar starts again.
-        Profile(game, p => p.daily = "{\"day\":1,\"time\":\"0\"}");
+        // The unlock passed an hour ago: day 2 gives money; after the seventh day the calendar starts again.
+        Profile(game, p => p.daily = "{\"day\":1,\"time\":\"" + (int)(now - 3600) + "\"}");
         game.Run("wait 5", "click btnCollect", "screen");
         Assert.Contains("textMoney: 400", game.Output);
         Profile(game, p => p.daily = "{\"day\":6,\"time\":\"0\"}");

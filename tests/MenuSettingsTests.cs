@@ -138,3 +138,19 @@ public class LeaderboardRankTests
         Assert.Contains(Rows(wins), new[] { "1.Bob=1 2.Dan=1 3.Name=0", "1.Dan=1 2.Bob=1 3.Name=0" });
     }
 }
+
+[Collection("InProcessGame")]
+public class LocalizationArrayTests
+{
+    // Job 9: an array of texts is in the chosen language.
+    [Fact]
+    public void ArrayIsInTheChosenLanguage()
+    {
+        Game.StartHere();
+        Automation.Click("btnSettings");
+        Automation.Click("btnRu");
+        var texts = Boot.Localization.GetArray(new[] { "labelSensitivity", "kills" });
+        EngineLoop.Reset();
+        Assert.Equal(new[] { Game.Text("labelSensitivity", "Russian"), Game.Text("kills", "Russian") }, texts);
+    }
+}

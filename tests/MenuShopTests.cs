@@ -1,3 +1,5 @@
+using Battle_Royale;
+using UnityEngine;
 using Xunit;
 
 public class MenuShopTests
@@ -43,17 +45,24 @@ public class MenuShopTests
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
     }
 
+    // The radio page's Yes starts the device's video; the radio waits for its report (RadioAdTests), which no
+    // device gives here, so No leaves without one.
     [Fact]
     public void FreeCashAndRadioForAnAd()
     {
         var game = new Game().RunAccepted("click adsButton", "screen", "click btnClose", "wait 2",
-            "click btnBuyRadio", "click btnYes", "click btnBuyRadio", "click btnNo", "screen");
+            "click btnBuyRadio", "click btnYes", "wait 2", "click btnNo", "screen");
         Assert.Contains("textMoney: 300", game.Output);
         Assert.Contains("moneyText: 10\n[btnClose]", game.Output);
         Assert.Contains("textMoney: 310", Last(game));
-        Assert.Contains("radioCount: 4", Last(game));
+        Assert.Contains("radioCount: 3", Last(game));
         Assert.Contains("[btnPlay]", Last(game));
         Assert.DoesNotMatch("(?m)^Exception: ", game.Log);
+
+        // The free cash is credited when the message closes, before its count-up: quitting during it keeps it.
+        game = new Game().RunAccepted("click adsButton", "click btnClose", "key Escape");
+        game.Run("wait 5", "screen");
+        Assert.Contains("textMoney: 310", game.Output);
     }
 
     [Fact]
@@ -85,5 +94,25 @@ public class MenuShopTests
         Assert.Contains("textMoney: 10\n", Last(game));
         Assert.Contains("stats: +5%", Last(game));
         Assert.DoesNotContain("[UpgradeMelees]", Last(game));
+    }
+}
+
+[Collection("InProcessGame")]
+public class RadioAdTests
+{
+    // Job 7: the video's report of success (handleReward) gives the one radio and returns to the main menu.
+    [Fact]
+    public void RadioComesWhenTheVideoReportsSuccess()
+    {
+        Game.StartHere();
+        Automation.Click("btnBuyRadio");
+        Automation.Click("btnYes");
+        int before = Boot.Data.Profile.radios;
+        Boot.UIRoot.handleReward("true");
+        string screen = Automation.Screen();
+        EngineLoop.Reset();
+        Assert.Equal(3, before);
+        Assert.Contains("radioCount: 4", screen);
+        Assert.Contains("[btnPlay]", screen);
     }
 }

@@ -38,7 +38,8 @@ namespace Battle_Royale
 
         public override void OnPointerUp(PointerEventData e)
         {
-            if (!interactable) return;
+            // A press that began while interactable still ends here.
+            if (!interactable && !IsDown) return;
 
             base.OnPointerUp(e);
             // OnUp fires only after a matching down, so a release without a press raises nothing.

@@ -343,7 +343,7 @@ namespace Battle_Royale
             var data = new DailyData()
             {
                 day = nextDay,
-                time = (DateTime.Now+TimeSpan.FromDays(1)-Epoch).TotalSeconds.ToString()
+                time = (DateTime.UtcNow+TimeSpan.FromDays(1)-Epoch).TotalSeconds.ToString()
             };
             
         

@@ -202,7 +202,7 @@ namespace Battle_Royale
 		}
 
 		/// <summary>
-		/// If a key has an English value, it overwrites the current-language value. A key found in
+		/// A key missing from the current language takes its English value. A key found in
 		/// neither language leaves a null in its slot.
 		/// </summary>
 		public List<string> GetArray(string[] key)
@@ -216,7 +216,7 @@ namespace Battle_Royale
 				{
 					array[i] = data.value;
 				}
-				if (langs.ContainsKey(PseudoLanguage.English))
+				else if (langs.ContainsKey(PseudoLanguage.English))
 				{
 					LangData enLang = langs [PseudoLanguage.English];
 					if (enLang != null && enLang.cues != null)

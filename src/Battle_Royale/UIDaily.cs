@@ -90,9 +90,7 @@ namespace Battle_Royale {
 
 		public bool ShowOnStart()
 		{
-			// DateTime.Now is local time but the epoch is UTC, so the result is off by the UTC
-			// offset when compared with daily.time.
-			double tstamp = (System.DateTime.Now - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
+			double tstamp = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
 			double time = System.Convert.ToDouble( Boot.Data.Profile.daily.time);
 
 			// Opens only once the unlock time has passed; when tstamp equals time it stays closed,
@@ -114,7 +112,7 @@ namespace Battle_Royale {
 		private void SetDay(int day)
 		{
 			double tstamp;
-			tstamp=(System.DateTime.Now- new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
+			tstamp=(System.DateTime.UtcNow- new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
 			double time=System.Convert.ToDouble( Boot.Data.Profile.daily.time);
 		 
 			if(tstamp < time){

@@ -95,12 +95,14 @@ namespace Battle_Royale
               
 
         /// <summary>
-        /// Shows the count rising by step every timeStep, then credits the reward once at the end.
+        /// Credits the reward once at the start, then shows the count rising by step every timeStep.
         /// For example, 100 with step 1 and 0.08s takes about 8 seconds.
         /// </summary>
         IEnumerator RewardRoutine(int reward, int step,float timeStep)
         {
             int temp = 0,money = (int)Boot.Data.Profile.money;
+            // Credited before the count-up, so disabling this object mid-routine cannot lose it.
+            Boot.Data.AddMoney(reward);
 
             while (temp < reward)
             {
@@ -110,10 +112,6 @@ namespace Battle_Royale
                 
                 yield return new WaitForSeconds(timeStep);
             }
-
-            // The money is credited only after the count-up finishes, so disabling this object
-            // mid-routine stops it and the reward is never credited.
-            Boot.Data.AddMoney(reward);
         }
     }
 }

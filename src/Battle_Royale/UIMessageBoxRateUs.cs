@@ -43,6 +43,7 @@ namespace Battle_Royale
             InitLocalization ();
             btnYes.OnClick += BtnYes_OnClick;
             btnNo.OnClick += BtnNo_OnClick;
+            canShowRate = true;
             
             Deactivate ();
         }
@@ -55,8 +56,6 @@ namespace Battle_Royale
 
         public void ShowQuestion (string caption, string msg, System.Action yesCallback, System.Action noCallback)
         {
-            // canShowRate is never set in this class, so the prompt stays hidden unless its value
-            // is changed elsewhere.
             if (canShowRate) {
                 title.text = caption;
                 message.text = msg;

@@ -101,6 +101,7 @@ namespace Battle_Royale
         /// </summary>
         private void HandleClick()
         {
+            localization.OnLanguageChanged -= InitLocalization;
             Destroy (this.gameObject);
         }
 

@@ -306,7 +306,6 @@ namespace Battle_Royale
             {
                 jo.CallStatic("mediaLoadVideo");
             }
-            doAction(successAction);
         }
         #endregion
 
@@ -913,11 +912,11 @@ namespace Battle_Royale
                     OnBtnSkip(null);
                 else if (menuState == MenuState.Unknown)
                 {
-                    // In Black or Game state, Escape unpauses and keeps the pause button visible.
+                    // In Black or Game state, Escape unpauses; the pause button stays visible in a match.
                     paused = false;
                     UpdateBack();
                     UpdateState();
-                    pause.SetEnabled(true);
+                    pause.SetEnabled(mainState == MainState.Game);
                     pause.SetPaused(false);
                 }
                 else

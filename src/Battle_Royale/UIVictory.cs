@@ -110,11 +110,11 @@ namespace Battle_Royale
                 rtBtnLeave.position = new Vector3(0, rtBtnLeave.position.y, rtBtnLeave.position.z);
             };
             failAction = () => { };
-            var pluginClass = new AndroidJavaClass("org.roid.sharp.ILBridge");
-            pluginClass.CallStatic("mediaLoadVideo");
-            // Grants the doubled reward right after the Android video call, without waiting for
-            // handleReward.
-            doAction(successAction);
+            // The doubled reward is granted when the video reports its result through handleReward.
+            using (var pluginClass = new AndroidJavaClass("org.roid.sharp.ILBridge"))
+            {
+                pluginClass.CallStatic("mediaLoadVideo");
+            }
         }
 
         IEnumerator CountCloseFreeze()
