@@ -261,7 +261,7 @@ namespace Battle_Royale
 
         public PhotonPlayer GetPhotonPlayer()
         {
-            return PhotonView.Find(ViewId).owner;
+            return PhotonView.Find(photonView.viewID).owner;
         }
 
         protected override void OnPhotonSpawn()
@@ -420,6 +420,7 @@ namespace Battle_Royale
 
             inited = true;
 
+            StartEmodji -= Emodji;
             StartEmodji += Emodji;
         }
 
@@ -990,7 +991,7 @@ namespace Battle_Royale
                 Boot.Vibrator.Vibrate(100);
             }
 
-            if (NotMine)
+            if (NotMine || NotMasterBot)
                 return;
 
             if (IsDead)
@@ -1433,7 +1434,7 @@ namespace Battle_Royale
 
                 if (!isBot)
                 {
-                    if (_showUIEnemyTime <= 0f && Boot.NetGame.SelfPlayer != null && GroupID != Boot.NetGame.SelfPlayer.Character.GroupID)
+                    if (_showUIEnemyTime <= 0f && Boot.NetGame.SelfPlayer != null && (Boot.NetGame.SelfPlayer.Character == null || GroupID != Boot.NetGame.SelfPlayer.Character.GroupID))
                         _uiEnemy.Deactivate();
                 }
                 else
@@ -1533,7 +1534,7 @@ namespace Battle_Royale
 
                 if( prevGrounded && !jumping )
                 {
-                    bool checkHit = Physics.SphereCast( new Vector3( transform.position.x, transform.position.y + capsule.height, transform.position.z ), capsule.radius * ( 1f - shellOffset ), Vector3.down, out hit, capsule.height + stickGroundDistance, -1, QueryTriggerInteraction.Ignore );
+                    bool checkHit = Physics.SphereCast( new Vector3( transform.position.x, transform.position.y + capsule.height, transform.position.z ), capsule.radius * ( 1f - shellOffset ), Vector3.down, out hit, capsule.height + stickGroundDistance, Boot.LayersAllButPlayer, QueryTriggerInteraction.Ignore );
                     if( checkHit && Mathf.Abs( Vector3.Angle( hit.normal, Vector3.up ) ) < stickGroundAngle )
                     {
                         body.velocity = Vector3.ProjectOnPlane( body.velocity, hit.normal );
@@ -1574,7 +1575,8 @@ namespace Battle_Royale
                 weapon.ReselectSlot();
 
             UpdateGroup();
-            RpcSetEmodjiId(Boot.Data.Profile.emodji);
+            if (IsMine)
+                RpcSetEmodjiId(Boot.Data.Profile.emodji);
         }
 
         void ResetBody()
@@ -1775,7 +1777,7 @@ namespace Battle_Royale
         // ATTACKER
         public void NetHit(ITarget target, int damage, bool isExplosion, Vector3 point, Vector3 normal)
         {
-            RpcHit(target.ViewId, damage, ViewId, isExplosion, point, normal);
+            RpcHit(target.transform.GetComponent<PhotonView>().viewID, damage, photonView.viewID, isExplosion, point, normal);
         }
 
         [PunRPC]
