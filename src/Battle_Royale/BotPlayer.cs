@@ -400,8 +400,9 @@ namespace Battle_Royale
 
         private void UpdateGoToNodeState()
         {
-            // Reaching within 1 unit re-enters GoToNode, which picks and sets a new destination.
-            if (Utils.PlaneDistCloser(_character.transform.position, _target.position, 1f))
+            // Reaching within 1 unit, or having no target, re-enters GoToNode, which picks and sets a
+            // new destination.
+            if (_target == null || Utils.PlaneDistCloser(_character.transform.position, _target.position, 1f))
             {
                 SetState(BotState.GoToNode);
             }
@@ -475,7 +476,7 @@ namespace Battle_Royale
             if (_lobbyChangeTartgetWait > 0)
             {
                 _lobbyChangeTartgetWait -= Time.deltaTime;
-                if (_target == null)
+                if (_target != null)
                 {
                     return;
                 }
@@ -698,9 +699,8 @@ namespace Battle_Royale
         private Quaternion LookAtTargetRot()
         {
             var lookPos = _target.position - _position;
-            // Sets the look vector's height to the bot's own height rather than zero, so on uneven
-            // height the rotation can tilt.
-            lookPos.y = _position.y;
+            // Flattens the look vector, so the skin only turns about the vertical axis.
+            lookPos.y = 0;
             return Quaternion.LookRotation(lookPos, Vector3.up);
         }
 
