@@ -65,6 +65,7 @@ namespace Battle_Royale
 		{
 			if (_pseudofog != null)
 			{
+				Boot.QualityManager.OnUpdateQuality -= UpdateScale;
 				Boot.QualityManager.OnUpdateQuality += UpdateScale;
 				_pseudofog.gameObject.SetActive(true);
 				UpdateScale(this, EventArgs.Empty);
@@ -75,6 +76,7 @@ namespace Battle_Royale
 		{
 			if (_pseudofog != null)
 			{
+				Boot.QualityManager.OnUpdateQuality -= UpdateScale;
 				_pseudofog.gameObject.SetActive(false);
 			}
 		}
@@ -283,8 +285,8 @@ namespace Battle_Royale
 
 			slotDistance = Mathf.SmoothDamp(slotDistance, distance,
 											  ref slotMoveVelocity, slotDistance > distance
-												  ? _config.ReturnTime
-												  : _config.ClipMoveTime);
+												  ? _config.ClipMoveTime
+												  : _config.ReturnTime);
 
 			// The slot never goes past its configured distance and never comes closer than
 			// ClosestDistance.
