@@ -82,13 +82,12 @@ namespace Battle_Royale
 
         public void PlayFootStepAudio()
         {
-            // An empty list is not guarded: Random.Range(1, 0) returns 1, and indexing then
+            // An empty list is not guarded: Random.Range(0, 0) returns 0, and indexing then
             // throws.
             if (stepSounds == null) return;
 
-            // The integer Random.Range excludes its upper bound and this starts at 1, so the clip
-            // at index 0 is never picked; with 4 clips, n is 1, 2 or 3.
-            int n = Random.Range(1, stepSounds.Count);
+            // The integer Random.Range excludes its upper bound, so with 4 clips n is 0, 1, 2 or 3.
+            int n = Random.Range(0, stepSounds.Count);
             audioSource.clip = stepSounds[n];
             audioSource.PlayOneShot(audioSource.clip);
         }
