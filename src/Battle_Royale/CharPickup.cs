@@ -20,11 +20,14 @@ namespace Battle_Royale
         public override int PreSpawn { get { return 8; } }
 
         /// <summary>
-        /// Clears references so a pooled instance starts uninitialised; the loot list and the UI
-        /// event subscription made in Init are not cleared here.
+        /// Clears references, the loot list and the UI event subscription made in Init, so a pooled
+        /// instance starts uninitialised.
         /// </summary>
         protected override void OnDespawn()
         {
+            if (uiEquipment != null)
+                uiEquipment.UpdateInputEvent -= OnUpdatePikcup;
+            items.Clear();
             uiEquipment = null;
             weapons = null;
             character = null;
@@ -40,7 +43,7 @@ namespace Battle_Royale
             itemsChanged = false;
             inited = true;
 
-            // Subscribes on every Init; each call adds one more handler to the event.
+            // Subscribes on every Init; OnDespawn removes the handler.
             Boot.Get<UIEquipment>().UpdateInputEvent += OnUpdatePikcup;
         }
 

@@ -77,6 +77,7 @@ namespace Battle_Royale
 
             if (skin == null) return;
 
+            leftHand = null;
             rightHand = null;
             animator = null;
             Boot.Despawn(view);

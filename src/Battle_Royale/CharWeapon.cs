@@ -542,8 +542,9 @@ namespace Battle_Royale {
 				}
 			}
 			
-			if (this.CurrentWeapon == null || this.data == null || this.selectedSlot == SlotType.Unknown || this.selectedSlot == SlotType.JeepMachineGun || this.selectedSlot == SlotType.APC || this.selectedSlot == SlotType.Tank || this.selectedSlot == SlotType.Empty)
+			if (!IsBot && (this.CurrentWeapon == null || this.data == null || this.selectedSlot == SlotType.Unknown || this.selectedSlot == SlotType.JeepMachineGun || this.selectedSlot == SlotType.APC || this.selectedSlot == SlotType.Tank || this.selectedSlot == SlotType.Empty))
 			{
+				this.noAmmo = false;
 				Boot.UIRoot.Battle.NoAmmo(false);
 			}
 			
