@@ -4,10 +4,17 @@ namespace Battle_Royale
 {
     /// <summary>
     /// Shared placeholder handed to camera targets when a real transform is gone, so callers never
-    /// receive null.
+    /// receive null. It is the transform of a kept GameObject: a component made with new has no
+    /// engine object and would compare equal to null.
     /// </summary>
     public class NullTransform : Transform
     {
-        public static Transform Transform = new NullTransform();
+        public static Transform Transform;
+
+        static NullTransform()
+        {
+            Transform = new GameObject("NullTransform").transform;
+            DontDestroyOnLoad(Transform.gameObject);
+        }
     }
 }
