@@ -119,6 +119,19 @@ public class BattleGroundTests
             Automation.Click("btnZoom");
             Assert.False(Boot.NetGame.SelfPlayer.IsFirstPersonMode);
             Assert.Null(Boot.CommonCamera.transform.parent);
+            // A wall between the pivot and the camera pulls the camera in at the clip time (0.05 s), not the return time.
+            var cam = Boot.CommonCamera;
+            var wall = new GameObject("wall").AddComponent<BoxCollider>();
+            wall.transform.SetPositionAndRotation(cam.Pivot.position - cam.Pivot.forward * 2.5f, cam.Pivot.rotation);
+            wall.size = new Vector3(3, 3, 0.2f);
+            EngineLoop.Run(0.1f);
+            Assert.InRange(cam.SlotDistance, 2, 3);
+            // A step plays one of the character's step clips, the first one too.
+            var audio = c.Skin.View.GetComponent<CharAudio>();
+            var step = new AudioClip();
+            audio.SetStepSounds(new System.Collections.Generic.List<AudioClip> { step });
+            audio.PlayFootStepAudio();
+            Assert.Same(step, audio.GetComponent<AudioSource>().clip);
         });
     }
 
@@ -134,6 +147,16 @@ public class BattleGroundTests
             string held = c.Weapon.CurrentWeapon.name, weapon = held == "AK" ? "SMG" : "AK";
             Assert.NotNull(Loot(c, () => Automation.Screen().Contains("[PickupAutomatics]"), first == "SMG" ? "AssaultRifle01" : "SMG"));
             Assert.Equal(held, c.Weapon.CurrentWeapon.name);
+            // The pickup despawned on the loot and spawned again from its pool after a walk off swaps nothing out of reach.
+            Vector3 spot = c.transform.position;
+            c.Pickup.Despawn();
+            Automation.Drag("UIStick", 0, 100, 1);
+            Boot.Spawn<CharPickup>(c.transform).Init(c);
+            Automation.Click("PickupAutomatics");
+            EngineLoop.Run(1);
+            Assert.Equal(held, c.Weapon.CurrentWeapon.name);
+            Game.WalkTo(c, spot, 0.3f);
+            EngineLoop.Run(1);
             Assert.True(Automation.Click("PickupAutomatics"));
             EngineLoop.Run(1);
             Assert.Equal(weapon, c.Weapon.CurrentWeapon.name);
@@ -191,8 +214,11 @@ public class BattleGroundTests
         Play(true, c =>
         {
             var bot = Boot.NetGame.Players.First(p => p.Character != null && p.Character != c && p.Character.Data.Health > 20).Character;
-            int health = bot.Data.Health;
+            int health = bot.Data.Health, offset = Boot.Data.Game.botSystem.botFakeViewIdOffset;
+            // A bot's id carries the offset (the code's default 20000): the hit still finds the bot's view.
+            Boot.Data.Game.botSystem.botFakeViewIdOffset = 20000;
             c.NetHit(bot, 20, false, Vector3.zero, Vector3.zero);
+            Boot.Data.Game.botSystem.botFakeViewIdOffset = offset;
             Assert.Equal(health - 20, bot.Data.Health);
             Assert.Equal(health - 20, bot.Health);
             string item = Loot(c, () => c.Weapon.CurrentWeapon.name != "Empty", "Pistol", "SMG", "AssaultRifle01", "Shotgun");
