@@ -94,7 +94,7 @@ namespace Battle_Royale
 		{
 			_source.PlayOneShot(_clip);
 			_gunFire.Play();
-			DoFireRPC();
+			photonView.RPC("DoFireRPC", PhotonTargets.Others);
 		}
 
 		[PunRPC]

@@ -75,7 +75,7 @@ namespace Battle_Royale
 			if (empty)
 				PhotonNetwork.Destroy(photonView);
 			else
-				RpcWorldItemData(raw);
+				photonView.RPC("RpcWorldItemData", PhotonTargets.All, raw);
 		}
 
 		[PunRPC]

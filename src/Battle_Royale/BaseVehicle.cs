@@ -285,7 +285,7 @@ namespace Battle_Royale
 
 		public void GetOut()
 		{
-			RpcCarLeaveChar();
+			photonView.RPC("RpcCarLeaveChar", PhotonTargets.All);
 			controller.OutVehicleAll();
 			if (OutVehicle != null)
 			{
@@ -300,7 +300,7 @@ namespace Battle_Royale
 
 		private void NetSetSelfChar()
 		{
-			RpcCarSetChar(Boot.NetGame.SelfPlayer.Character.ViewId);
+			photonView.RPC("RpcCarSetChar", PhotonTargets.All, Boot.NetGame.SelfPlayer.Character.ViewId);
 		}
 
 		[PunRPC]
@@ -493,12 +493,12 @@ namespace Battle_Royale
 			if (IsDead)
 				return;
 			health = Mathf.Max(0, health - damage);
-			RpcHealth(health);
+			photonView.RPC("RpcHealth", PhotonTargets.All, health);
 			if (health == 0)
 			{
 				dead = true;
 				GetOut();
-				RpcDeath(attacker == null ? -1 : !attacker.IsBot ? attacker.OwnerId : attacker.ViewId);
+				photonView.RPC("RpcDeath", PhotonTargets.All, attacker == null ? -1 : !attacker.IsBot ? attacker.OwnerId : attacker.ViewId);
 			}
 		}
 

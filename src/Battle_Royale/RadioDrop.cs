@@ -35,7 +35,7 @@ namespace Battle_Royale
 
         public void NetRadioDrop(Vector3 dropPos)
         {
-            RpcRadioDrop(dropPos);
+            photonView.RPC("RpcRadioDrop", PhotonTargets.All, dropPos);
         }
 
         [PunRPC]

@@ -101,7 +101,7 @@ namespace Battle_Royale
     [PunRPC]
     public void RpcGetStageData()
     {
-      this.RpcSetStageData((int) this._stage, this._wait, this._countdown);
+      this.photonView.RPC("RpcSetStageData", PhotonTargets.All, (int) this._stage, this._wait, this._countdown);
     }
 
     [PunRPC]
@@ -145,7 +145,7 @@ namespace Battle_Royale
     {
       if (this._isRecive)
         return;
-      this.RpcGetStageData();
+      this.photonView.RPC("RpcGetStageData", PhotonTargets.MasterClient);
     }
 
     public void OnCharacterReady(Character character)
@@ -343,12 +343,14 @@ namespace Battle_Royale
 
     private void SpawnZone()
     {
+      if (!PhotonNetwork.isMasterClient)
+        return;
       Vector2 center = new Vector2(this.mapCenter.position.x, this.mapCenter.position.z) + UnityEngine.Random.insideUnitCircle * Boot.Starter.zoneSpawn;
       float wZoneRadius = Boot.Starter.zoneRadius;
       float speed = Boot.Starter.zoneSpeed;
       float radiusUpSpeed = Boot.Starter.zoneUpSpeedRadius;
       float upSpeed = Boot.Starter.zoneUpSpeed;
-      this.RpcZone(center, wZoneRadius, speed, radiusUpSpeed, upSpeed);
+      this.photonView.RPC("RpcZone", PhotonTargets.All, center, wZoneRadius, speed, radiusUpSpeed, upSpeed);
     }
 
     [PunRPC]
@@ -464,7 +466,7 @@ namespace Battle_Royale
       float num2 = num1 / Boot.Starter.heliSpeed * 1.2f;
       Vector2 dir = this.zCenter - position;
       Vector3 start = new Vector3(position.x, Boot.Starter.heliHeight, position.y);
-      this.RpcHeli(start, dir, Boot.Starter.heliSpeed, num2);
+      this.photonView.RPC("RpcHeli", PhotonTargets.All, start, dir, Boot.Starter.heliSpeed, num2);
     }
 
     [PunRPC]

@@ -34,9 +34,9 @@ namespace Battle_Royale
         void LateUpdate()
         {
 
-            // Unlike Tank, any vehicle that has a character follows the local camera here, not
-            // only the local player's.
-            if (Character != null)
+            // Only the vehicle driven by the local player's own character follows the local camera;
+            // every other copy gets its turret direction from the network stream.
+            if (Character != null && Boot.NetGame.SelfPlayer != null && Boot.NetGame.SelfPlayer.Character == Character)
             {
                 _turret.forward = Boot.CommonCamera.Forward;
                 Forward = Boot.CommonCamera.Forward;
@@ -66,10 +66,10 @@ namespace Battle_Royale
 
         public override void DoFire()
         {
-			// Sound and flash play locally here; DoFireRPC only plays the flash again.
+			// Sound and flash play locally here; DoFireRPC plays the flash on the other clients.
 			_source.PlayOneShot(_clip);
 			_gunFire.Play();
-            DoFireRPC();
+            photonView.RPC("DoFireRPC", PhotonTargets.Others);
 		}
 
 		[PunRPC]

@@ -14,6 +14,9 @@ public class PunRPC : Attribute
 
 public enum PhotonTargets
 {
+    All,
+    Others,
+    MasterClient,
     AllBufferedViaServer
 }
 
@@ -109,10 +112,18 @@ public class PhotonView : MonoBehaviour
         PhotonNetwork.Later(() => PhotonNetwork.Broadcast("OnOwnershipTransfered", (object)new object[] { this, PhotonNetwork.player, old }));
     }
 
-    /// <summary>The one target the game uses, AllBufferedViaServer, runs the RPC here on a later frame.</summary>
+    /// <summary>All, and MasterClient on the master, run the RPC here at once; Others do not run it here (there
+    /// is no other client); AllBufferedViaServer runs it here on a later frame.</summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        PhotonNetwork.Later(() => ExecuteRpc(methodName, parameters));
+        if (target == PhotonTargets.AllBufferedViaServer)
+        {
+            PhotonNetwork.Later(() => ExecuteRpc(methodName, parameters));
+        }
+        else if (target == PhotonTargets.All || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient))
+        {
+            ExecuteRpc(methodName, parameters);
+        }
     }
 
     private void ExecuteRpc(string methodName, object[] parameters)
