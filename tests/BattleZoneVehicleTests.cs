@@ -121,7 +121,7 @@ public class BattleZoneVehicleTests
     }
 
     // The hack's chance follows the upgrade level of the vehicle's kind (bought in the upgrades menu): a roll of
-    // 1 to 100 below 30 at level 0 and below 80 at level 5 gets in.
+    // 1 to 100 up to 30 at level 0 and up to 80 at level 5 gets in.
     [Fact]
     public void HackChanceFollowsTheVehicleKindsUpgradeLevel()
     {
@@ -138,6 +138,24 @@ public class BattleZoneVehicleTests
         }
         Assert.Contains("percText: 80%", Automation.Screen());
         Assert.InRange(Wins(), 3040, 3280);
+        EngineLoop.Reset();
+    }
+
+    // Job 22: a landing bot takes the free waypoint nearest to it, and only that one, so the next takes the next nearest.
+    [Fact]
+    public void BotLandingTakesTheNearestFreeWaypointOnly()
+    {
+        Game.ResetHere();
+        var map = new GameObject("Map").AddComponent<MapBattle>();
+        for (int x = 3; x > 0; x--)
+        {
+            var point = new GameObject("W" + x).transform;
+            point.SetParent(map.transform.Find("botWaypointsParent"));
+            point.position = new Vector3(x, 0, 0);
+        }
+        map.Load();
+        Assert.Equal("W1", map.GetBotLandingPoint(Vector3.zero).name);
+        Assert.Equal("W2", map.GetBotLandingPoint(Vector3.zero).name);
         EngineLoop.Reset();
     }
 

@@ -265,9 +265,9 @@ namespace Battle_Royale
 			var data = GetBrakeData(vehicle.VehicleType, indexUpgrade);
 
 			// The int overload of Range excludes the upper bound, so the roll is 1 to 100. With
-			// chance 30, rolls 1 to 29 succeed.
+			// chance 30, rolls 1 to 30 succeed.
 			int chance = UnityEngine.Random.Range(1, 101);
-			bool isSuccess = chance < data.chance;
+			bool isSuccess = chance <= data.chance;
 
 			// The outcome is fixed before the timer runs. At the end, the player only gets in if
 			// still present, alive and not a zombie.

@@ -62,10 +62,9 @@ namespace Battle_Royale
             _lastID = CheckID(_lastID);
             int id = GetGroup(_lastID);
 
-            if (Boot.NetGame.AlliesCount > Boot.NetGame.Targets && Boot.NetGame.SelfPlayer.Character.GroupID == id)
+            // With only one squad there is no other side, so its group is returned.
+            if (squads > 1 && Boot.NetGame.AlliesCount > Boot.NetGame.Targets && Boot.NetGame.SelfPlayer.Character.GroupID == id)
             {
-                // If every group equals the local player's group, for example with only one squad,
-                // this recursion never ends.
                 return GetID();
             }
 
@@ -128,7 +127,7 @@ namespace Battle_Royale
 
         /// <summary>
         /// Same round-robin as squad mode, but the local player's group is skipped only once allies
-        /// plus one exceed targets, and only if the local character exists.
+        /// plus one exceed targets, and only if the local character exists and there is another squad.
         /// </summary>
         public int GetID()
         {
@@ -136,7 +135,7 @@ namespace Battle_Royale
             _lastID = CheckID(_lastID);
             int id = GetGroup(_lastID);
 
-            if (Boot.NetGame.AlliesCount + 1 > Boot.NetGame.Targets 
+            if (squads > 1 && Boot.NetGame.AlliesCount + 1 > Boot.NetGame.Targets 
                 && Boot.NetGame.SelfPlayer != null && Boot.NetGame.SelfPlayer.Character != null
                 && Boot.NetGame.SelfPlayer.Character.GroupID == id)
             {

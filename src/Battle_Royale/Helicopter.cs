@@ -129,8 +129,8 @@ namespace Battle_Royale
                 {
                     enteredOutline = true;
                     // A zombi character is dropped at once on entering the radius instead of being
-                    // offered the parachute button.
-                    if (!Boot.NetGame.SelfPlayer.Character.IsZombi)
+                    // offered the parachute button; with no local player there is no button to offer.
+                    if (Boot.NetGame.SelfPlayer != null && !Boot.NetGame.SelfPlayer.Character.IsZombi)
                         Boot.UIRoot.SetParachute();
                     else
                     {

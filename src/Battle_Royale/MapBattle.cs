@@ -120,6 +120,7 @@ namespace Battle_Royale
 		{
 			Transform result = _botWaypoints[0];
 			float minDistance = float.MaxValue;
+			int found = -1;
 			for (int i = 0; i < _botWaypoints.Count; i++)
 			{
 				var point = _botWaypoints[i];
@@ -132,9 +133,11 @@ namespace Battle_Royale
 				{
 					result = point;
 					minDistance = dist;
-					_occupiedPoints [i] = true;
+					found = i;
 				}
 			}
+			if (found >= 0)
+				_occupiedPoints [found] = true;
 
 			return result;
 		}

@@ -33,11 +33,8 @@ namespace Battle_Royale
 			Debug.Log ("[*&^%$#@!`] MapLobby->OnLoad....");
 			soundTrack.enabled = Settings.Inst.MusicActive.Bool;
 
-			// Keeps the soundtrack in step with later changes to the music setting.
-			Settings.Inst.MusicActive.OnChanged += () =>
-            {
-				soundTrack.enabled = Settings.Inst.MusicActive.Bool;
-			};
+			// Keeps the soundtrack in step with later changes to the music setting, until OnUnload.
+			Settings.Inst.MusicActive.OnChanged += UpdateMusic;
 
 			_random = UnityEngine.Random.Range (0,_objects.Count);
             _lb_object = _objects[_random].GetComponent<LobbyObjectEventController>();
@@ -49,6 +46,11 @@ namespace Battle_Royale
             _lb_object.gameObject.SetActive(true);
             base.OnLoad();
         }
+
+        private void UpdateMusic()
+        {
+			soundTrack.enabled = Settings.Inst.MusicActive.Bool;
+		}
 
         protected override void OnUpdateSkin()
         {
@@ -77,6 +79,7 @@ namespace Battle_Royale
         /// </summary>
         protected override void OnUnload()
 		{
+            Settings.Inst.MusicActive.OnChanged -= UpdateMusic;
             _am_skin = null;
             _random = 0;
             _lb_object = null;

@@ -152,9 +152,8 @@ namespace Battle_Royale
         public void Go()
         {
             PhotonNetwork.autoJoinLobby = false;
-            // The connection version string is the packed integer. The reconnect in
-            // OnDisconnectedFromPhoton passes the raw Application.version instead, so the two
-            // connections use different app version strings.
+            // The connection version string is the packed integer, as in the reconnect in
+            // OnDisconnectedFromPhoton.
             PhotonNetwork.ConnectUsingSettings(GetVersion().ToString());
 
             this.UpdateNick();
@@ -220,7 +219,7 @@ namespace Battle_Royale
             // Clears match state before reconnecting, so no stale players survive into the next
             // session.
             Disconecct();
-            PhotonNetwork.ConnectUsingSettings(Application.version);
+            PhotonNetwork.ConnectUsingSettings(GetVersion().ToString());
         }
 
         public void OnJoinedLobby()
@@ -493,9 +492,8 @@ namespace Battle_Royale
             // takes slot 0.
             PlayerSpawn spawn = Boot.MapBattle.PlayerSpawns[PhotonNetwork.playerList.Length - 1];
             Vector2 offset = UnityEngine.Random.insideUnitCircle * 3.0f;
-            // The y offset adds the spawn height again plus 5, so the character starts above the
-            // spawn point and drops.
-            Vector3 startPos = spawn.transform.position + new Vector3(offset.x, spawn.transform.position.y + 5f, offset.y);
+            // The y offset is 5, so the character starts above the spawn point and drops.
+            Vector3 startPos = spawn.transform.position + new Vector3(offset.x, 5f, offset.y);
 
             PhotonNetwork.Instantiate("Character", startPos, spawn.transform.rotation, 0);
         }
@@ -971,6 +969,7 @@ namespace Battle_Royale
             LoadMapMenu(true);
             this.enemies.Clear();
             this.allies.Clear();
+            this.common.Clear();
 
             if (this.selfPlayer != null && this.selfPlayer.Character != null && this.selfPlayer.Character.Skin != null)
             {

@@ -31,8 +31,9 @@ namespace Battle_Royale
         {
             base.Update();
 
-            // Runs every frame after landing; StartSmoke skips if smoke already plays.
-            if (dropping < 0)
+            // Runs every frame after landing (an idle crate keeps -1); StartSmoke skips if smoke
+            // already plays.
+            if (dropping < 0 && dropping != -1f)
             {
                 StartSmoke();
             }
