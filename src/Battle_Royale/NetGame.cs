@@ -433,12 +433,6 @@ namespace Battle_Royale
             Debug.Log("[*&^%$#@!] NetGame->StartAddBots .._stage"); 
             _isOfflineBotGame = true;
 
-            // Each StartCoroutine overwrites borCoroutine, so StopAddBots can stop only the last
-            // of the three AddBots runs.
-            borCoroutine = StartCoroutine(AddBots());
-
-            borCoroutine = StartCoroutine(AddBots());
-
             borCoroutine = StartCoroutine(AddBots());
         }
 
