@@ -404,7 +404,7 @@ namespace Battle_Royale
 		public void NetCarHit(ITarget target)
 		{
 			timeouts[target.ViewId] = PhotonNetwork.time + hitTimeout;
-			RpcCarHit(target.ViewId, Mathf.FloorToInt(target.MaxHealth * hitHealthMul), (HasChar == false) ? -1 : _character.ViewId);
+			photonView.RPC("RpcCarHit", PhotonTargets.All, target.transform.GetComponent<PhotonView>().viewID, Mathf.FloorToInt(target.MaxHealth * hitHealthMul), (HasChar == false) ? -1 : _character.GetComponent<PhotonView>().viewID);
 		}
 
 		[PunRPC]

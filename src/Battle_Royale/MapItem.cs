@@ -56,7 +56,7 @@ namespace Battle_Royale
 
         /// <summary>
         /// Empty raw data, or a success reported by the base parser, disables the pickup. Otherwise
-        /// the data is applied. Both calls run locally, not as RPCs.
+        /// the data is applied, on every client.
         /// </summary>
         public void NetWorldItemData(int[] raw)
         {
@@ -67,10 +67,10 @@ namespace Battle_Royale
             }
 
             if(success){
-                RpcDisableMapItem();
+                photonView.RPC("RpcDisableMapItem", PhotonTargets.All);
             }
             else{
-                RpcWorldItemData(raw);
+                photonView.RPC("RpcWorldItemData", PhotonTargets.All, raw);
             }
         }
 

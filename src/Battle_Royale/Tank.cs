@@ -101,7 +101,7 @@ namespace Battle_Royale
 
         public override void DoFire()
         {
-            DoFireRPC();
+            photonView.RPC("DoFireRPC", PhotonTargets.All);
         }
 
         /// <summary>
