@@ -75,11 +75,12 @@ public sealed class Game
         return folder;
     }
 
-    // In this process: a fresh start (ResetHere; then what is given, before the scene runs), the Start scene to
-    // the main menu and the licence accepted.
+    // In this process: a fresh start (ResetHere and a new profile, as the profile's file is fixed per process; then
+    // what is given, before the scene runs), the Start scene to the main menu and the licence accepted.
     public static void StartHere(Action before = null)
     {
         ResetHere();
+        File.Delete(Constants.ProfileFilename);
         before?.Invoke();
         EngineLoop.Start("Start");
         EngineLoop.Run(5);

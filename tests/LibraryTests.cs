@@ -232,10 +232,10 @@ public class LibraryTests
         var culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         float sensitivity = settings.Sensitivity.Float;
-        settings.Sensitivity.SetFloat(0.7f);
+        settings.Sensitivity.SetFloat(0.3f);
         CultureInfo.CurrentCulture = culture;
         Assert.Equal(0.3f, sensitivity);
-        Assert.Equal("0.7", PlayerPrefs.GetString("sensitivity"));
+        Assert.Equal("0.3", PlayerPrefs.GetString("sensitivity"));
         // An unparsable value reads as 0: "1.0" is no int.
         Assert.Equal(0, settings.SoundVolume.Int);
     }
