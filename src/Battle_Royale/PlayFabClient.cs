@@ -260,6 +260,8 @@ namespace Battle_Royale
 
             saveProc = true;
             yield return new WaitForSeconds(1.0f);
+            // The pending retry runs now; a failure of it may start the next one.
+            saveProc = false;
             Boot.Data.Profile.SaveRequest();
         }
 
