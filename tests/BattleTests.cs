@@ -16,6 +16,8 @@ public class BattleTests
         Assert.Contains("_stage=Battle", game.Log);
         Assert.Contains("textMatch: Waiting for players", game.Output);
         Assert.Matches("textTargets: [1-9]", game.Output);
+        // The bots added are at most the starter's maxBots (5).
+        Assert.DoesNotMatch("textTargets: (?:[6-9]|\\d\\d)", game.Output);
         int parachute = game.Output.IndexOf("[btnParachute]"), jump = game.Output.IndexOf("[btnJumpBig]");
         Assert.InRange(parachute, 0, jump);
         Assert.Equal(parachute, game.Output.LastIndexOf("[btnParachute]"));
