@@ -34,8 +34,8 @@ public class BattleGroundTests
         return Boot.NetGame.SelfPlayer.Character;
     }
 
-    // Runs the steps on a landed player. A run in which a bot kills the player, or the bots take the items the steps
-    // need, is void and played again (the bots shoot and loot at will).
+    // Runs the steps on a landed player. A run in which a bot kills the player, the bots take the items the steps
+    // need, or the match ends (every bot dead), is void and played again (the bots shoot and loot at will).
     private static void Play(bool classic, Action<Character> steps)
     {
         for (int run = 0; ; run++)
@@ -46,7 +46,7 @@ public class BattleGroundTests
                 steps(c);
                 return;
             }
-            catch (Exception) when (run < 2 && (c.Data == null || c.IsDead || voidRun) && !selfKilled)
+            catch (Exception) when (run < 2 && (c.Data == null || c.IsDead || voidRun || !Boot.Stager.gameObject.activeSelf) && !selfKilled)
             {
             }
             finally
