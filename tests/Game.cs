@@ -65,12 +65,16 @@ public sealed class Game
     // The text of a key in a language: its column of the table.
     public static string Text(string key, string language) => Table.First(r => r[0] == key)[Array.IndexOf(Table[0], language)];
 
-    // In this process: a new data folder (returned) and the engine reset.
+    private static int seed;
+
+    // In this process: a new data folder (returned) and the engine reset, drawing from the next random seed (1, 2, 3,
+    // ... in turn), so a run of the tests repeats itself while each replayed match is another.
     public static string ResetHere()
     {
         string folder = Path.Combine(Path.GetTempPath(), "br-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+        Environment.SetEnvironmentVariable("RANDOM_SEED", (++seed).ToString());
         EngineLoop.Reset();
         return folder;
     }
